@@ -3,7 +3,6 @@ using CommonClient.ResponseHandlers.Handlers;
 using CommonClient.ResponseHandlers.ResponseClasses;
 using RMSClient.Api.RMS.Classes;
 using RMSClient.Api.WebServices.Api;
-using RMSClient.Client.Http.Services.ResponseHandlers;
 
 namespace RMSClient.Client.Http.Services {
     /// <summary>

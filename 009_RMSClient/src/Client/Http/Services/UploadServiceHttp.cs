@@ -6,7 +6,6 @@ using CommonClient.ResponseHandlers.ResponseClasses;
 
 using RMSClient.Api.RMS.Classes;
 using RMSClient.Api.WebServices.Api;
-using RMSClient.Client.Http.Services.ResponseHandlers;
 
 namespace RMSClient.Client.Http.Services {
     public class UploadServiceHttp : HttpServiceRMS, IUploadService {

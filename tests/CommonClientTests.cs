@@ -1,0 +1,105 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading.Tasks;
+using CommonClient.Exceptions;
+using CommonClient.Utils;
+using Newtonsoft.Json;
+using RMSClient.Client.Http;
+using Xunit;
+
+namespace Backend.Tests
+{
+    public class CommonClientTests
+    {
+        // Answers one request with the given status, so a service call sees that reply.
+        private static string ServeOnce(HttpStatusCode status)
+        {
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            var listener = new HttpListener();
+            string address = "http://127.0.0.1:" + port + "/";
+            listener.Prefixes.Add(address);
+            listener.Start();
+            Task.Run(() =>
+            {
+                var context = listener.GetContext();
+                context.Response.StatusCode = (int)status;
+                context.Response.Close();
+                listener.Stop();
+            });
+            return address;
+        }
+
+        [Theory]
+        [InlineData(HttpStatusCode.Unauthorized, typeof(UnauthorizedException))]
+        [InlineData(HttpStatusCode.Conflict, typeof(ConflictException))]
+        [InlineData(HttpStatusCode.InternalServerError, typeof(ServiceException))]
+        public void HttpServiceRmsTurnsErrorStatusesIntoTheirExceptions(HttpStatusCode status, Type expected)
+        {
+            var client = new HttpClientRMS(ServeOnce(status));
+
+            var e = Assert.ThrowsAny<ServiceException>(() => client.ServicePing().Ping());
+
+            Assert.Equal(expected, e.GetType());
+            Assert.IsType<WebException>(e.InnerException);
+        }
+
+        [Fact]
+        public void StreamUploadWithoutNameIsRefusedBeforeSending()
+        {
+            var client = new HttpClientRMS("http://127.0.0.1:1/");
+
+            var e = Assert.Throws<ServiceException>(() => client.ServiceUpload().Upload(new MemoryStream(new byte[] { 1 }), null));
+
+            Assert.Equal("file name cannot be null", e.InnerException.Message);
+        }
+
+        [Fact]
+        public void ExtendedParameterCodecEncodesUnsafeBytesAndDecodesThemBack()
+        {
+            string encoded = ExtendedParameterCodec.Encode("å b~.txt", Encoding.UTF8);
+
+            Assert.Equal("%C3%A5%20b~.txt", encoded);
+            Assert.Equal("å b~.txt", ExtendedParameterCodec.Decode(encoded, Encoding.UTF8));
+        }
+
+        private class Stamped
+        {
+            [JsonConverter(typeof(JsonLongToDateTimeConverter))]
+            public DateTime When { get; set; }
+        }
+
+        [Fact]
+        public void JsonLongToDateTimeConverterUsesMillisecondsSinceEpoch()
+        {
+            var stamped = new Stamped { When = new DateTime(1970, 1, 1, 0, 0, 1, 500, DateTimeKind.Utc) };
+
+            Assert.Equal("{\"When\":1500}", JsonConvert.SerializeObject(stamped));
+            Assert.Equal(stamped.When, JsonConvert.DeserializeObject<Stamped>("{\"When\":\"1500\"}").When);
+            Assert.Throws<NotSupportedException>(() => JsonConvert.DeserializeObject<Stamped>("{\"When\":1.5}"));
+        }
+
+        private enum Order { Ascending }
+
+        [Fact]
+        public void QueryStringEncodesValuesAndJoinsParameters()
+        {
+            var pairs = new LinkedList<KeyValuePair<string, string>>();
+            pairs.AddLast(new KeyValuePair<string, string>("q", "a b&c"));
+            pairs.AddLast(new KeyValuePair<string, string>("t", "x"));
+            Assert.Equal("q=a+b%26c&t=x", QueryString.Format(pairs));
+
+            string query = "search?";
+            QueryString.AddIntParam(ref query, "limit", 5);
+            QueryString.AddEnumarableParam(ref query, "sort", new[] { Order.Ascending });
+            QueryString.AddBoolParam(ref query, "all", true);
+            Assert.Equal("search?limit=5&sort=Ascending&all=True", query);
+        }
+    }
+}
