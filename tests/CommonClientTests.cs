@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Net;
-using System.Net.Sockets;
 using System.Text;
 using System.Threading.Tasks;
 using CommonClient.Exceptions;
@@ -18,12 +17,8 @@ namespace Backend.Tests
         // Answers one request with the given status, so a service call sees that reply.
         private static string ServeOnce(HttpStatusCode status)
         {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
             var listener = new HttpListener();
-            string address = "http://127.0.0.1:" + port + "/";
+            string address = "http://127.0.0.1:" + StandIn.FreePort() + "/";
             listener.Prefixes.Add(address);
             listener.Start();
             Task.Run(() =>
