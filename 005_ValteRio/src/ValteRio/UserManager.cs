@@ -1,5 +1,5 @@
 using IdentityModel.OidcClient;
-using IdentityModel.OidcClient.WebView;
+using IdentityModel.OidcClient.Browser;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -23,6 +23,7 @@ using System.ServiceModel.Channels;
 using System.ServiceModel.Description;
 using NHibernate;
 using NHibernate.Linq;
+using ISession = NHibernate.ISession;
 
 namespace ValteRio
 {
@@ -95,9 +96,10 @@ namespace ValteRio
                 _LoginInfo = new LoginInfo();
 
                 string customUri = "http://localhost";
-                var options = new OidcClientOptions("https://id.identity.example/identityserver", "YOUR_CLIENT_ID", "YOUR_CLIENT_SECRET", "openid profile churchhub.reqresp offline_access smsservice membership", customUri)
+                var options = new OidcClientOptions
                 {
-                    Style = OidcClientOptions.AuthenticationStyle.AuthorizationCode
+                    Authority = "https://id.identity.example/identityserver", ClientId = "YOUR_CLIENT_ID", ClientSecret = "YOUR_CLIENT_SECRET", Scope = "openid profile churchhub.reqresp offline_access smsservice membership", RedirectUri = customUri,
+                    Flow = OidcClientOptions.AuthenticationFlow.AuthorizationCode
                 };
 
                 var client = new OidcClient(options);
@@ -131,13 +133,13 @@ namespace ValteRio
                 {
                     return loginInfo;
                 }
-                LoginResult result = Task.Factory.StartNew(() => client.ValidateResponseAsync(cbUrl, state).Result).Result;
+                LoginResult result = Task.Factory.StartNew(() => client.ProcessResponseAsync(cbUrl, state).Result).Result;
                 Thread.Sleep(500);
 
-                if (result.Success)
+                if (!result.IsError)
                 {
-                    SSOId = result.Claims.FindFirst("sub").Value;
-                    SSOUsername = result.Claims.FindFirst("username").Value;
+                    SSOId = result.User.FindFirst("sub").Value;
+                    SSOUsername = result.User.FindFirst("username").Value;
 
                     Application.DoEvents();
 

@@ -1,0 +1,12 @@
+using System.Windows.Forms;
+
+namespace ValteRio
+{
+    public partial class WebLoginForm : Form
+    {
+        public WebLoginForm()
+        {
+            InitializeComponent();
+        }
+    }
+}
