@@ -42,6 +42,12 @@ public sealed class Engine : IDisposable
         using var wal = connection.CreateCommand();
         wal.CommandText = "PRAGMA journal_mode=WAL";
         wal.ExecuteNonQuery();
+        // The catalog views that SqlClient's GetSchema("DataTypes") reads (NHibernate asks for it
+        // when it builds a session factory): there are no CLR or table types here.
+        Query("CREATE TEMP VIEW sys_assemblies AS SELECT NULL AS name, NULL AS assembly_id LIMIT 0", "", "");
+        Query("CREATE TEMP VIEW sys_assembly_types AS SELECT NULL AS assembly_id, NULL AS assembly_class, NULL AS is_nullable, NULL AS is_fixed_length, NULL AS max_length LIMIT 0", "", "");
+        Query("CREATE TEMP VIEW sys_types AS SELECT NULL AS name, NULL AS is_nullable, NULL AS max_length, NULL AS is_table_type LIMIT 0", "", "");
+        connection.CreateFunction<string, string, object>("ASSEMBLYPROPERTY", (assembly, property) => null);
     }
 
     public void Dispose()

@@ -1,6 +1,6 @@
 // Stands in for SQL Server: splits T-SQL into statements and rewrites the T-SQL forms that the
 // product code and NHibernate's MsSql2005 dialect send into SQLite's: N'..' strings, [names],
-// dbo. prefixes, TOP n / TOP (@p), ISNULL, SCOPE_IDENTITY(), IDENTITY and (max) columns, and calls
+// dbo. and sys. prefixes, TOP n / TOP (@p), ISNULL, SCOPE_IDENTITY(), IDENTITY and (max) columns, and calls
 // of inline table functions (CREATE FUNCTION .. RETURNS TABLE AS RETURN (select)).
 using System.Text;
 
@@ -134,13 +134,18 @@ public static class TSql
     public static List<Tok> Rewrite(List<Tok> input, Func<string, TableFunction> function)
     {
         var t = new List<Tok>(input);
-        // dbo.Name -> Name
+        // dbo.Name -> Name; sys.name -> sys_name (the catalog views SqlClient's GetSchema reads)
         for (int i = 0; i + 1 < t.Count; i++)
         {
             if ((t[i].Is("dbo") || t[i].Text == "\"dbo\"") && t[i + 1].Is("."))
             {
                 t.RemoveRange(i, 2);
                 i--;
+            }
+            else if (t[i].Is("sys") && t[i + 1].Is(".") && i + 2 < t.Count && t[i + 2].Kind == TokKind.Word)
+            {
+                t[i] = new Tok(TokKind.Word, "sys_" + t[i + 2].Text);
+                t.RemoveRange(i + 1, 2);
             }
         }
         bool createTable = t.Count > 1 && t[0].Is("CREATE") && t[1].Is("TABLE");

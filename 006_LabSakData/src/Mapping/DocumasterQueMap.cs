@@ -14,8 +14,6 @@ namespace LabSakData.Mapping
             Id(x=>x.DocumasterQueId);
             Map(x => x.AlisteId);
             Map(x => x.CreatedByUserId);
-            // The id property is mapped a second time as a plain column.
-            Map(x => x.DocumasterQueId);
             Map(x => x.DocumasterSerieId);
             Map(x => x.DokId);
             Map(x => x.QueDate);

@@ -61,9 +61,9 @@ namespace LabSakData.Mapping
             Map(x => x.MøteId);
             Map(x => x.BrowseType);
 
-            // Recipients are saved and deleted together with the document; the key column may not
-            // be null, so every AvsMot needs a document before it is flushed.
-            HasMany(x => x.Mottakere).Not.KeyNullable().Cascade.All();
+            // Recipients are saved and deleted together with the document; their DokumentId
+            // reference writes the key column, so every AvsMot needs a document before it is flushed.
+            HasMany(x => x.Mottakere).Inverse().Cascade.All();
 
 
 
