@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using RMSClient.Api.RMS.Classes;
-using RMSClient.Api.RMS.Classes.SearchResults;
+using static RMSClient.Api.RMS.Classes.SearchResults;
 
 namespace RMSClient.Noark5.Client
 {
