@@ -16,16 +16,6 @@ using Xunit;
 
 namespace Backend.Tests
 {
-    public sealed class RecordsServerFixture : IDisposable
-    {
-        public readonly StandIn Server = new StandIn("RecordsServer", "--user", "arkivar:hemmelig:13,14,15,P", "--user", "saksbehandlar:passord:13");
-
-        public void Dispose()
-        {
-            Server.Dispose();
-        }
-    }
-
     public class Noark5ClientTests : IClassFixture<RecordsServerFixture>
     {
         private readonly NoarkClient noark;
@@ -284,10 +274,8 @@ namespace Backend.Tests
         [Fact]
         public void ListsAllScreeningCodesAndThoseTheUserCanGrant()
         {
-            var user = Login("saksbehandlar", "passord");
-
-            Assert.Equal(new[] { "13", "14", "15", "P" }, user.FindAllScreeningCodes().Keys.OrderBy(k => k));
-            Assert.Equal(new[] { "13" }, user.FindScreeningCodesUserCanGrant().Keys);
+            Assert.Equal(new[] { "13", "14", "15", "P" }, noark.FindAllScreeningCodes().Keys.OrderBy(k => k));
+            Assert.Equal(new[] { "13", "14" }, noark.FindScreeningCodesUserCanGrant().Keys.OrderBy(k => k));
         }
 
         [Fact]
