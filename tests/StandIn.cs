@@ -43,9 +43,14 @@ namespace Backend.Tests
         }
 
         /// <summary>Runs stubs/{name}/bin/{configuration}/net10.0/{name}.dll --port N with the given arguments.</summary>
-        public StandIn(string name, params string[] arguments)
+        public StandIn(string name, params string[] arguments) : this(FreePort(), name, arguments)
         {
-            Port = FreePort();
+        }
+
+        /// <summary>Runs it on a fixed port: the port of a fixed URL whose host name the hosts file points at this machine.</summary>
+        public StandIn(int port, string name, params string[] arguments)
+        {
+            Port = port;
             // tests/bin/{configuration}/net48/
             string configuration = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory.TrimEnd('/', '\\')).Parent.Name;
             string dll = Path.Combine(RepositoryRoot, "stubs", name, "bin", configuration, "net10.0", name + ".dll");
