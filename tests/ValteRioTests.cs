@@ -22,8 +22,7 @@ namespace Backend.Tests
 
         public LicenseServerFixture()
         {
-            string certificate = Path.Combine(StandIn.RepositoryRoot, "stubs", "LicenseServer", "certificate");
-            Server = new StandIn(443, "LicenseServer", "--cert", "\"" + Path.Combine(certificate, "licence.pem") + "\"", "--key", "\"" + Path.Combine(certificate, "licence.key") + "\"");
+            Server = new StandIn(443, "LicenseServer", "--cert", "/usr/local/share/ca-certificates/licenseserver.crt", "--key", "/etc/ssl/private/licenseserver.key");
         }
 
         public void Dispose()
