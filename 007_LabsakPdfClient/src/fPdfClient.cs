@@ -1,0 +1,93 @@
+using log4net;
+using System;
+using System.IO;
+using System.Windows.Forms;
+
+namespace LabsakPdfClient
+{
+    /// <summary>
+    /// Main window: shows the logged-in user's queue, converts it on the timer and converts the
+    /// files the watcher reports in the document folder.
+    /// </summary>
+    public partial class fPdfClient : Form
+    {
+        private static readonly ILog log = LogManager.GetLogger(typeof(Program));
+
+        private ProgramSettings Settings;
+        private PdfQue Que;
+
+        public fPdfClient()
+        {
+            InitializeComponent();
+            Settings = new ProgramSettings();
+            Que = new PdfQue(Settings.LabSakConnectionString, Settings.UserId, Settings.DocumentPath);
+            if (!String.IsNullOrEmpty(Settings.DocumentPath) && Directory.Exists(Settings.DocumentPath))
+            {
+                fileSystemWatcher1.Path = Settings.DocumentPath;
+                fileSystemWatcher1.EnableRaisingEvents = true;
+            }
+            else
+            {
+                log.Error("Dokumentmappen finnes ikke: " + Settings.DocumentPath);
+            }
+        }
+
+        private void LoadQue()
+        {
+            try
+            {
+                lvQue.BeginUpdate();
+                lvQue.Items.Clear();
+                foreach (QueData data in Que.LoadQue())
+                {
+                    ListViewItem item = new ListViewItem(data.DocId.ToString());
+                    item.SubItems.Add(data.Filename);
+                    item.SubItems.Add(data.DateAdded.ToString("dd.MM.yyyy HH:mm"));
+                    lvQue.Items.Add(item);
+                }
+                tsslStatus.Text = lvQue.Items.Count.ToString() + " dokument(er) i kø";
+            }
+            catch (Exception e)
+            {
+                log.Error("LoadQue: " + e.Message, e);
+                tsslStatus.Text = "Kunne ikke lese køen";
+            }
+            finally
+            {
+                lvQue.EndUpdate();
+            }
+        }
+
+        private void fPdfClient_Load(object sender, EventArgs e)
+        {
+            LoadQue();
+            timer1.Start();
+        }
+
+        private void timer1_Tick(object sender, EventArgs e)
+        {
+            timer1.Stop();
+            Que.ProcessQue();
+            Que.ProcessGroupedDocsForMerging();
+            LoadQue();
+            timer1.Start();
+        }
+
+        private void fileSystemWatcher1_Changed(object sender, FileSystemEventArgs e)
+        {
+            Que.ProcessFile(e.FullPath);
+            LoadQue();
+        }
+
+        private void ClearQue_Click(object sender, EventArgs e)
+        {
+            Que.ClearQue();
+            LoadQue();
+        }
+
+        private void Exit_Click(object sender, EventArgs e)
+        {
+            Close();
+        }
+    }
+}
