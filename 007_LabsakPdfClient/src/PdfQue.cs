@@ -576,6 +576,11 @@ namespace LabsakPdfClient
                         if (filedata != null)
                         {
                             startinfo.FileByteStream = new MemoryStream(filedata);
+                            RemoteSimpleFileInfo1 logFile = proxy1.UploadMergeFile(startinfo);
+                            if (logFile.FileName != "")
+                            {
+                                listFiles.Add(new RemoteSimpleFileInfo { FileName = logFile.FileName });
+                            }
                         }
                     }
                     else

@@ -1,7 +1,8 @@
 // Stands in for System.Data.OleDb.OleDbCommand, OleDbParameterCollection and OleDbParameter
 // (SQLOLEDB.1 provider, not implemented in Mono): the command runs through System.Data.SqlClient.
 // As in OLE DB, each ? marker is bound by position to the parameter added in that place; the
-// parameter names are ignored. Only the members PdfQue calls.
+// parameter names are ignored, and a parameter with no marker is bound to nothing. Only the
+// members PdfQue calls.
 using System.Collections.Generic;
 using System.Data.SqlClient;
 using System.Text;
@@ -77,7 +78,7 @@ namespace System.Data.OleDb
                 throw new InvalidOperationException("No value given for one or more required parameters.");
             }
             var command = new SqlCommand(sql.ToString(), connection.SqlConnection);
-            for (int i = 0; i < Parameters.Count; i++)
+            for (int i = 0; i < markers; i++)
             {
                 command.Parameters.AddWithValue("@p" + i, Parameters[i].Value ?? DBNull.Value);
             }
