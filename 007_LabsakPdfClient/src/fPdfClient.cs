@@ -1,5 +1,6 @@
 using log4net;
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Windows.Forms;
 
@@ -14,6 +15,8 @@ namespace LabsakPdfClient
         private static readonly ILog log = LogManager.GetLogger(typeof(Program));
 
         private ProgramSettings Settings;
+        // PdfQue works on one connection, so the window, the timer's work and the file monitor
+        // take turns (lock).
         private PdfQue Que;
 
         public fPdfClient()
@@ -38,7 +41,12 @@ namespace LabsakPdfClient
             {
                 lvQue.BeginUpdate();
                 lvQue.Items.Clear();
-                foreach (QueData data in Que.LoadQue())
+                List<QueData> list;
+                lock (Que)
+                {
+                    list = Que.LoadQue();
+                }
+                foreach (QueData data in list)
                 {
                     ListViewItem item = new ListViewItem(data.DocId.ToString());
                     item.SubItems.Add(data.Filename);
@@ -66,22 +74,44 @@ namespace LabsakPdfClient
 
         private void timer1_Tick(object sender, EventArgs e)
         {
-            timer1.Stop();
-            Que.ProcessQue();
-            Que.ProcessGroupedDocsForMerging();
-            LoadQue();
-            timer1.Start();
+            // The work runs off the window's thread: under Mono, WCF calls made on that thread
+            // hang from the third call on.
+            if (!backgroundWorker1.IsBusy)
+            {
+                backgroundWorker1.RunWorkerAsync();
+            }
         }
 
+        private void backgroundWorker1_DoWork(object sender, System.ComponentModel.DoWorkEventArgs e)
+        {
+            lock (Que)
+            {
+                Que.ProcessQue();
+                Que.ProcessGroupedDocsForMerging();
+            }
+        }
+
+        private void backgroundWorker1_RunWorkerCompleted(object sender, System.ComponentModel.RunWorkerCompletedEventArgs e)
+        {
+            LoadQue();
+        }
+
+        // Raised on a worker thread.
         private void fileSystemWatcher1_Changed(object sender, FileSystemEventArgs e)
         {
-            Que.ProcessFile(e.FullPath);
-            LoadQue();
+            lock (Que)
+            {
+                Que.ProcessFile(e.FullPath);
+            }
+            BeginInvoke(new MethodInvoker(LoadQue));
         }
 
         private void ClearQue_Click(object sender, EventArgs e)
         {
-            Que.ClearQue();
+            lock (Que)
+            {
+                Que.ClearQue();
+            }
             LoadQue();
         }
 

@@ -46,7 +46,6 @@ namespace PdfService
                 Console.Error.WriteLine("usage: PdfService --port N --mail FOLDER");
                 return 2;
             }
-            Directory.CreateDirectory(mailFolder);
             var listener = new HttpListener();
             listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
             listener.Start();
@@ -90,11 +89,13 @@ namespace PdfService
                     default: throw new FormatException("unknown action '" + action + "'");
                 }
             }
-            catch (Exception e) when (e is FormatException || e is System.Xml.XmlException)
+            catch (Exception e)
             {
-                Console.Error.WriteLine("fault: " + e.Message);
+                // A wrong message is the client's fault, anything else the service's.
+                bool client = e is FormatException || e is System.Xml.XmlException;
+                Console.Error.WriteLine("fault: " + (client ? e.Message : e.ToString()));
                 Reply(context, 500, new XElement(Soap + "Fault",
-                    new XElement("faultcode", "s:Client"),
+                    new XElement("faultcode", client ? "s:Client" : "s:Server"),
                     new XElement("faultstring", e.Message)));
                 return;
             }
@@ -224,6 +225,7 @@ namespace PdfService
             if (sendEmail)
             {
                 // The "e-mail": the merged PDF and a text file with the address beside it.
+                Directory.CreateDirectory(mailFolder);
                 string stem = Path.Combine(mailFolder, orderId.ToString());
                 File.WriteAllBytes(stem + ".pdf", merged);
                 File.WriteAllText(stem + ".txt", "Til: " + email + "\nEmne: " + friendlyName + "\nVedlegg: " + friendlyName + ".pdf\n");
