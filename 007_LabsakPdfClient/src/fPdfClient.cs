@@ -26,7 +26,9 @@ namespace LabsakPdfClient
             Que = new PdfQue(Settings.LabSakConnectionString, Settings.UserId, Settings.DocumentPath);
             if (!String.IsNullOrEmpty(Settings.DocumentPath) && Directory.Exists(Settings.DocumentPath))
             {
-                fileSystemWatcher1.Path = Settings.DocumentPath;
+                // The watcher hands its path to the system as it is (MONO_IOMAP maps backslashes
+                // only in file calls), so it gets the system's separator.
+                fileSystemWatcher1.Path = Settings.DocumentPath.Replace('\\', Path.DirectorySeparatorChar);
                 fileSystemWatcher1.EnableRaisingEvents = true;
             }
             else
