@@ -160,10 +160,9 @@ public sealed class Engine : IDisposable
         int n = reader.FieldCount;
         var declared = new string[n];
         var rows = new List<object[]>();
+        for (int i = 0; i < n; i++) declared[i] = reader.GetDataTypeName(i).Trim();
         while (reader.Read())
         {
-            if (rows.Count == 0)
-                for (int i = 0; i < n; i++) declared[i] = reader.GetDataTypeName(i).Trim();
             var row = new object[n];
             reader.GetValues(row);
             rows.Add(row);
@@ -171,7 +170,8 @@ public sealed class Engine : IDisposable
         var result = new Result { Names = new string[n], Types = new ColType[n], Rows = rows, Count = rows.Count, Command = code };
         for (int i = 0; i < n; i++)
         {
-            result.Names[i] = reader.GetName(i);
+            // SQL Server leaves an expression without an alias unnamed.
+            result.Names[i] = reader.GetName(i).Contains('(') ? "" : reader.GetName(i);
             result.Types[i] = TypeOf(declared[i], rows.Select(r => r[i]));
             foreach (var row in rows) row[i] = Convert(row[i], result.Types[i]);
         }
