@@ -209,8 +209,10 @@ public sealed class Session
             while (!r.End && r.Peek() is not (0x80 or 0xFF or 0xFE))
             {
                 string name = r.BVarChar();
-                r.U8();
-                arguments.Add((name, r.Value()));
+                byte flags = r.U8();
+                object value = r.Value();
+                // A parameter whose value was never set comes as "default": not supplied.
+                if ((flags & 0x02) == 0) arguments.Add((name, value));
             }
             bool more = !r.End;
             if (more) r.U8();
