@@ -56,6 +56,11 @@ namespace Backend.Tests
                     var settings = session.Query<PritaVoDataLayer.Data.DocumasterSettings>().Select(s => s).FirstOrDefault();
                     Assert.Equal("pwd", settings.CertificatePwd);
                     Assert.Equal(sent, settings.CertificateTimestamp);
+                    // SaveSetting's update: NHibernate checks the row count the server reports.
+                    settings.CertificatePwd = "new";
+                    session.SaveOrUpdate(settings);
+                    session.Flush();
+                    Assert.Equal("new", db.Scalar("SELECT CertificatePwd FROM DocumasterSettings WHERE Id = @p0", settings.Id));
                     var parishes = session.Query<Parish>().OrderBy(o => o.Name).ToList();
                     Assert.Equal(new[] { "Asker", "Sagene" }, parishes.Select(p => p.Name));
                     Assert.Equal(new[] { 2, 1 }, parishes.Select(p => p.Id));

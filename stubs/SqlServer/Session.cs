@@ -3,7 +3,6 @@
 // behind SqlTransaction (begin, commit, rollback).
 using System.Globalization;
 using System.Net.Sockets;
-using System.Text;
 
 namespace SqlServer;
 
