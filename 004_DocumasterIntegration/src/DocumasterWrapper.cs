@@ -352,7 +352,7 @@ namespace DocumasterIntegration
 					long classId = 0;
 
 
-					HttpResponseMessage response = await _httpclient.PostAsJsonAsync("api/" + _CustomerId.ToString() + " /ClassificationDM/TransferClassificationClass",
+					HttpResponseMessage response = await _httpclient.PostAsJsonAsync("api/" + _CustomerId.ToString() + "/ClassificationDM/TransferClassificationClass",
 						new DMKlass
 						{
 							ClassCode = ClassCode,

@@ -93,7 +93,7 @@ DMDocumasterResult Result(Guid id, string documasterId, Guid type, string status
     new() { Id = id, DocumasterId = documasterId, Type = type, Status = status };
 Customer Of(Guid id) => customers.TryGetValue(id, out var c) ? c : customers[id] = new Customer();
 
-app.MapPost("/api/{customer:guid}/Customer/SaveDocumasterSettings", async (Guid customer, HttpRequest request) =>
+app.MapPost("/api/{customer:guid:length(36)}/Customer/SaveDocumasterSettings", async (Guid customer, HttpRequest request) =>
 {
     var settings = await Body<DMCustomerSettings>(request);
     Require(settings.SsoId == customer, "SsoId (the customer of the route)");
@@ -105,7 +105,7 @@ app.MapPost("/api/{customer:guid}/Customer/SaveDocumasterSettings", async (Guid 
     return Reply(new DMServiceResponse<bool>(true));
 });
 
-app.MapPost("/api/{customer:guid}/ArchiveDM/TransferArchive", async (Guid customer, HttpRequest request) =>
+app.MapPost("/api/{customer:guid:length(36)}/ArchiveDM/TransferArchive", async (Guid customer, HttpRequest request) =>
 {
     var transfer = await Body<DMArchiveTransfer>(request);
     Require(transfer.Archive != null && !Blank(transfer.Archive.Title), "Archive.Title");
@@ -139,13 +139,13 @@ app.MapPost("/api/{customer:guid}/ArchiveDM/TransferArchive", async (Guid custom
     return Reply(new DMServiceResponseList<DMDocumasterResult>(results));
 });
 
-app.MapPost("/api/{customer:guid}/ArchiveDM/GetAllArchiveParts", async (Guid customer, HttpRequest request) =>
+app.MapPost("/api/{customer:guid:length(36)}/ArchiveDM/GetAllArchiveParts", async (Guid customer, HttpRequest request) =>
 {
     Require((await JsonBody(request)).Type == JTokenType.String, "the body (a JSON string)");
     lock (customers) return Reply(new DMServiceResponseList<DMArchivePart>(Of(customer).Parts.Values.ToList()));
 });
 
-app.MapPost("/api/{customer:guid}/ArchiveDM/GetArchivePartsByName", async (Guid customer, HttpRequest request) =>
+app.MapPost("/api/{customer:guid:length(36)}/ArchiveDM/GetArchivePartsByName", async (Guid customer, HttpRequest request) =>
 {
     var name = await JsonBody(request);
     Require(name.Type == JTokenType.String && !Blank((string)name), "the name (a JSON string)");
@@ -153,7 +153,7 @@ app.MapPost("/api/{customer:guid}/ArchiveDM/GetArchivePartsByName", async (Guid 
         return Reply(new DMServiceResponseList<DMArchivePart>(Of(customer).Parts.Values.Where(p => string.Equals(p.Title, (string)name, StringComparison.OrdinalIgnoreCase)).ToList()));
 });
 
-app.MapPost("/api/{customer:guid}/ArchiveDM/GetArchivePartByDocumasterId", async (Guid customer, HttpRequest request) =>
+app.MapPost("/api/{customer:guid:length(36)}/ArchiveDM/GetArchivePartByDocumasterId", async (Guid customer, HttpRequest request) =>
 {
     var id = await JsonBody(request);
     Require((id.Type == JTokenType.Integer || id.Type == JTokenType.String) && long.TryParse((string)id, out _), "the archive part id (a number)");
@@ -164,7 +164,7 @@ app.MapPost("/api/{customer:guid}/ArchiveDM/GetArchivePartByDocumasterId", async
     }
 });
 
-app.MapGet("/api/{customer:guid}/ClassificationDM/GetClassesByClassificationSystemId", (Guid customer, string classificationSystemId) =>
+app.MapGet("/api/{customer:guid:length(36)}/ClassificationDM/GetClassesByClassificationSystemId", (Guid customer, string classificationSystemId) =>
 {
     Require(long.TryParse(classificationSystemId, out _), "classificationSystemId");
     lock (customers)
@@ -175,7 +175,7 @@ app.MapGet("/api/{customer:guid}/ClassificationDM/GetClassesByClassificationSyst
     }
 });
 
-app.MapPost("/api/{customer:guid}/ClassificationDM/TransferClassificationClass", async (Guid customer, HttpRequest request) =>
+app.MapPost("/api/{customer:guid:length(36)}/ClassificationDM/TransferClassificationClass", async (Guid customer, HttpRequest request) =>
 {
     var klass = await Body<DMKlass>(request);
     Require(!Blank(klass.ClassCode) && !Blank(klass.Title), "ClassCode and Title");
@@ -198,7 +198,7 @@ app.MapPost("/api/{customer:guid}/ClassificationDM/TransferClassificationClass",
     }
 });
 
-app.MapPost("/api/{customer:guid}/CaseFileDM/TransferCaseFile", async (Guid customer, HttpRequest request) =>
+app.MapPost("/api/{customer:guid:length(36)}/CaseFileDM/TransferCaseFile", async (Guid customer, HttpRequest request) =>
 {
     var caseFile = await Body<DMCaseFile>(request);
     Require(caseFile.Id != Guid.Empty, "Id");
@@ -223,7 +223,7 @@ app.MapPost("/api/{customer:guid}/CaseFileDM/TransferCaseFile", async (Guid cust
     }
 });
 
-app.MapPost("/api/{customer:guid}/CaseFileDM/GetCaseFileByExternalId", async (Guid customer, HttpRequest request) =>
+app.MapPost("/api/{customer:guid:length(36)}/CaseFileDM/GetCaseFileByExternalId", async (Guid customer, HttpRequest request) =>
 {
     var id = await JsonBody(request);
     Require(id.Type == JTokenType.String && Guid.TryParse((string)id, out _), "the external id (a Guid string)");
@@ -231,7 +231,7 @@ app.MapPost("/api/{customer:guid}/CaseFileDM/GetCaseFileByExternalId", async (Gu
         return Reply(new DMServiceResponse<DMCaseFile>(Of(customer).CaseFiles.GetValueOrDefault(Guid.Parse((string)id))));
 });
 
-app.MapPost("/api/{customer:guid}/CaseFileDM/CloseCaseFile", async (Guid customer, HttpRequest request) =>
+app.MapPost("/api/{customer:guid:length(36)}/CaseFileDM/CloseCaseFile", async (Guid customer, HttpRequest request) =>
 {
     var closing = await Body<DMCaseFile>(request);
     Require(closing.Id != Guid.Empty && closing.CaseCloseDate != null, "Id and CaseCloseDate");
@@ -247,7 +247,7 @@ app.MapPost("/api/{customer:guid}/CaseFileDM/CloseCaseFile", async (Guid custome
     }
 });
 
-app.MapPost("/api/{customer:guid}/DocumentDM/TransferDocumentRegistryEntry", async (Guid customer, HttpRequest request) =>
+app.MapPost("/api/{customer:guid:length(36)}/DocumentDM/TransferDocumentRegistryEntry", async (Guid customer, HttpRequest request) =>
 {
     Require(request.ContentType != null && request.ContentType.StartsWith("multipart/form-data"), "the body (multipart/form-data)");
     string boundary = HeaderUtilities.RemoveQuotes(MediaTypeHeaderValue.Parse(request.ContentType).Boundary).Value;
