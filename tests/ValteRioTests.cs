@@ -158,6 +158,7 @@ namespace Backend.Tests
             Assert.Equal(kept, File.Exists(file));
             Assert.Equal("pwd", db.Scalar("SELECT CertificatePwd FROM DocumasterSettings"));
             Assert.Empty(messages);
+            Directory.Delete(Path.GetDirectoryName(file), true);
         }
 
         [Fact]
