@@ -4,19 +4,19 @@ using System.Data;
 using System.Data.SqlClient;
 using System.IO;
 using System.Linq;
-using System.Net.Http;
-using System.Net.Http.Headers;
 using CommonUtils;
 using DMTransferClient;
 using DMTransferClient.DTO;
 using DocumasterIntegration;
-using DocumasterIntegration.Helpers;
 using FluentNHibernate.Cfg;
 using FluentNHibernate.Cfg.Db;
 using LabSakData.Entities;
 using log4net.Config;
 using NHibernate;
 using Quanefen.Acta.DocumasterModels;
+
+using DocumasterExample;
+using static DocumasterExample.ExampleHosts;
 
 namespace DMTransferExample
 {
@@ -30,36 +30,29 @@ namespace DMTransferExample
     /// </summary>
     public static class Program
     {
-        private static string connectionString;
-        private static Guid customer;
-        private static HttpClient proxy;
-
         public static void Main()
         {
             XmlConfigurator.Configure();
             var appSettings = ConfigurationManager.AppSettings;
-            connectionString = appSettings["LabSakConnectionString"];
-            customer = new Guid(appSettings["CustomerId"]);
+            ExampleHosts.Init(appSettings);
             string docPath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, appSettings["DocPath"]);
-            proxy = new HttpClient { BaseAddress = new Uri(appSettings["DMProxyUrl"]) };
-            proxy.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", TokenHelper.GetServerAuthHeader("acta.api"));
 
             ISessionFactory sf = Fluently.Configure()
-                .Database(MsSqlConfiguration.MsSql2005.ConnectionString(connectionString))
+                .Database(MsSqlConfiguration.MsSql2005.ConnectionString(ConnectionString))
                 .Mappings(m => m.FluentMappings.AddFromAssemblyOf<ArkivSak>())
                 .BuildSessionFactory();
-            var wrapper = new DocumasterWrapper(connectionString, "", "", "", docPath, new Notifier(), customer, appSettings["DMProxyUrl"]);
+            var wrapper = new DocumasterWrapper(ConnectionString, "", "", "", docPath, new Notifier(), Customer, appSettings["DMProxyUrl"]);
             var queHandler = new QueHandler(sf, wrapper, appSettings["AdministrativeUnit"]);
-            var caseHelper = new CaseHelper(sf, queHandler, new SqlConnection(connectionString), new Settings { LabSakConnectionString = connectionString });
+            var caseHelper = new CaseHelper(sf, queHandler, new SqlConnection(ConnectionString), new Settings { LabSakConnectionString = ConnectionString });
 
             // The archive part as the archive holds it (the request CreateAndSetupNewArchive sends).
             if (wrapper.GetSeriesByName("Menighetsarkiv").Result.Count == 0)
-                SetUpArchive("Menighetsarkiv");
+                SetUpArchive("Menighetsarkiv", "Arkivnøkkel");
             long serieId = wrapper.GetSeriesByName("Menighetsarkiv").Result.Single().Id;
-            int listId = DBUtils.GetScalarFromSql<int>(connectionString, "SELECT Id FROM tbArkivListe WHERE ArkivNavn = @Navn", false, new SqlParameter("Navn", "Menighetsarkiv"));
+            int listId = DBUtils.GetScalarFromSql<int>(ConnectionString, "SELECT Id FROM tbArkivListe WHERE ArkivNavn = @Navn", false, new SqlParameter("Navn", "Menighetsarkiv"));
             if (listId == 0)
                 listId = PutInRows(serieId, docPath);
-            int otherListId = DBUtils.GetScalarFromSql<int>(connectionString, "SELECT Id FROM tbArkivListe WHERE ArkivNavn = @Navn", false, new SqlParameter("Navn", "Gravferdsarkiv"));
+            int otherListId = DBUtils.GetScalarFromSql<int>(ConnectionString, "SELECT Id FROM tbArkivListe WHERE ArkivNavn = @Navn", false, new SqlParameter("Navn", "Gravferdsarkiv"));
 
             foreach (int arkivId in new[] { 0, otherListId })
             {
@@ -68,14 +61,14 @@ namespace DMTransferExample
                     Console.WriteLine("  case " + c.Id + " list " + c.AlisteId + " " + c.CaseNr + " '" + c.CaseTitle + "' status " + c.CaseStatus + ", class " + c.ClassCode + ", ValidClassCode " + c.ValidClassCode);
             }
 
-            var cases = DBUtils.GetDataTableFromSql(connectionString, "SELECT Id, Saksnummer, SaksTittel FROM tbArkivSaker WHERE AlisteId = @AlisteId ORDER BY Saksnummer", false, new SqlParameter("AlisteId", listId));
+            var cases = DBUtils.GetDataTableFromSql(ConnectionString, "SELECT Id, Saksnummer, SaksTittel FROM tbArkivSaker WHERE AlisteId = @AlisteId ORDER BY Saksnummer", false, new SqlParameter("AlisteId", listId));
             Console.WriteLine("CloseCase(" + listId + ", " + cases.Rows[0]["Id"] + ", 0): " + Show(caseHelper.CloseCase(listId, (int)cases.Rows[0]["Id"], 0)));
             foreach (DataRow row in cases.Rows)
                 Console.WriteLine("CloseCase(" + listId + ", " + row["Id"] + ", " + serieId + ") " + row["Saksnummer"] + " '" + row["SaksTittel"] + "': " + Show(caseHelper.CloseCase(listId, (int)row["Id"], serieId)));
 
             Console.WriteLine();
             Console.WriteLine("The archive proxy holds:");
-            foreach (DataRow row in DBUtils.GetDataTableFromSql(connectionString, "SELECT DocumasterId FROM tbArkivSaker WHERE AlisteId = @AlisteId AND DocumasterId IS NOT NULL ORDER BY Saksnummer", false, new SqlParameter("AlisteId", listId)).Rows)
+            foreach (DataRow row in DBUtils.GetDataTableFromSql(ConnectionString, "SELECT DocumasterId FROM tbArkivSaker WHERE AlisteId = @AlisteId AND DocumasterId IS NOT NULL ORDER BY Saksnummer", false, new SqlParameter("AlisteId", listId)).Rows)
             {
                 DMCaseFile caseFile = Call<DMServiceResponse<DMCaseFile>>("CaseFileDM/GetCaseFileByExternalId", row["DocumasterId"].ToString()).ResponseValue;
                 if (caseFile == null)
@@ -101,35 +94,6 @@ namespace DMTransferExample
             return "ResultCode " + result.ResultCode + (result.ResultMessage == null ? "" : ", " + result.ResultMessage);
         }
 
-        private static T Call<T>(string route, object body)
-        {
-            HttpResponseMessage response = proxy.PostAsJsonAsync("api/" + customer + "/" + route, body).Result;
-            response.EnsureSuccessStatusCode();
-            return response.Content.ReadAsAsync<T>().Result;
-        }
-
-        private static void SetUpArchive(string title)
-        {
-            var system = new DMKlassificationSystem { Title = "Arkivnøkkel", CreatedBy = "Admin" };
-            var archive = new DMArchive { Title = title, CreatedBy = "Admin" };
-            archive.ArchiveParts.Add(new DMArchivePart { Title = title, CreatedBy = "Admin", PrimaryKlassificationSystem = system, KlassificationSystemLink = new DMKlassificationLinkToArchivePart() });
-            var transfer = new DMArchiveTransfer { Archive = archive };
-            transfer.KlassificationSystems.Add(system);
-            Call<DMServiceResponseList<DMDocumasterResult>>("ArchiveDM/TransferArchive", transfer);
-        }
-
-        private static int Sql(string sql, params object[] values)
-        {
-            return DBUtils.Execute(connectionString, sql, false, values.Select((v, i) => new SqlParameter("p" + i, v ?? DBNull.Value)).ToArray());
-        }
-
-        private static void Print(string sql, params object[] values)
-        {
-            DataTable table = DBUtils.GetDataTableFromSql(connectionString, sql, false, values.Select((v, i) => new SqlParameter("p" + i, v)).ToArray());
-            foreach (DataRow row in table.Rows)
-                Console.WriteLine("  " + string.Join(", ", table.Columns.Cast<DataColumn>().Select(c => c.ColumnName + " " + row[c])));
-        }
-
         // Two archive lists tied to the archive part and one that isn't, with their classes; in the first:
         // an open case, a case closed here but not yet sent, a case closed and sent already, and a case
         // filed under a class with sub-classes whose outgoing letter has no recipient; one case in each other.
@@ -138,7 +102,7 @@ namespace DMTransferExample
             var lists = new[] { "Menighetsarkiv", "Gravferdsarkiv", "Papirarkiv" }.Select(name =>
             {
                 Sql("INSERT INTO tbArkivListe (ArkivNavn, DocumasterSerieId) VALUES (@p0, @p1)", name, name == "Papirarkiv" ? (object)null : serieId);
-                int id = DBUtils.GetScalarFromSql<int>(connectionString, "SELECT Id FROM tbArkivListe WHERE ArkivNavn = @Navn", false, new SqlParameter("Navn", name));
+                int id = DBUtils.GetScalarFromSql<int>(ConnectionString, "SELECT Id FROM tbArkivListe WHERE ArkivNavn = @Navn", false, new SqlParameter("Navn", name));
                 Sql("INSERT INTO tbArkivkoder (AListeId, KKode, Navn, Far) VALUES (@p0, '0', 'Fellesfunksjoner', NULL), (@p0, '00', 'Administrasjon', '0'), "
                     + "(@p0, '002', 'Kirkegårder', '00'), (@p0, '003', 'Utleie', '00')", id);
                 return id;
@@ -156,7 +120,7 @@ namespace DMTransferExample
                 + "VALUES (@p0, @p1, @p2, @p3, @p4, @p5, @p6, 'F', 'Kari Nordmann', @p7, @p8)";
             Sql(insertDoc, listId, "Søknad om utvidelse", "utvidelse.pdf", "2024/00011", "00021/2024", new DateTime(2024, 4, 2), "I", "Nordby kommune", "0150");
             Sql(insertDoc, listId, "Svar på søknad om utvidelse", "svar-utvidelse.pdf", "2024/00011", "00022/2024", new DateTime(2024, 4, 5), "U", "", "");
-            int svar = DBUtils.GetScalarFromSql<int>(connectionString, "SELECT MAX(Id) FROM tbDokumenter", false);
+            int svar = DBUtils.GetScalarFromSql<int>(ConnectionString, "SELECT MAX(Id) FROM tbDokumenter", false);
             Sql("INSERT INTO tbAvsMot (Id, DokumentId, Navn, Postadresse, Postnr, Poststed, MainReceiver) VALUES (@p0, @p1, 'Nordby kommune', 'Rådhuset', '0150', 'Oslo', 1)", Guid.NewGuid(), svar);
             Sql(insertDoc, listId, "Leiekontrakt", "leiekontrakt.pdf", "2024/00012", "00023/2024", new DateTime(2024, 4, 9), "N", "", "0150");
             Sql(insertDoc, listId, "Tilbud på gjerde", "gjerde.pdf", "2024/00013", "00001/2024", new DateTime(2024, 1, 3), "I", "Gjerde AS", "0150");

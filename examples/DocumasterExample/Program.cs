@@ -5,17 +5,16 @@ using System.Data;
 using System.Data.SqlClient;
 using System.IO;
 using System.Linq;
-using System.Net.Http;
-using System.Net.Http.Headers;
 using CommonUtils;
 using DocumasterIntegration;
-using DocumasterIntegration.Helpers;
 using FluentNHibernate.Cfg;
 using FluentNHibernate.Cfg.Db;
 using LabSakData.Entities;
 using log4net.Config;
 using NHibernate;
 using Quanefen.Acta.DocumasterModels;
+
+using static DocumasterExample.ExampleHosts;
 
 namespace DocumasterExample
 {
@@ -27,26 +26,17 @@ namespace DocumasterExample
     /// </summary>
     public static class Program
     {
-        private static string connectionString;
-        private static Guid customer;
-        private static HttpClient proxy;
-
         public static void Main()
         {
             // Notifier's messages go to log4net, here the console (App.config).
             XmlConfigurator.Configure();
             var settings = ConfigurationManager.AppSettings;
-            connectionString = settings["LabSakConnectionString"];
-            customer = new Guid(settings["CustomerId"]);
+            ExampleHosts.Init(settings);
             string admUnit = settings["AdministrativeUnit"];
             string docPath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, settings["DocPath"]);
-            var wrapper = new DocumasterWrapper(connectionString, "", "", "", docPath, new Notifier(), customer, settings["DMProxyUrl"]);
-            proxy = new HttpClient { BaseAddress = new Uri(settings["DMProxyUrl"]) };
-            proxy.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", TokenHelper.GetServerAuthHeader("acta.api"));
+            var wrapper = new DocumasterWrapper(ConnectionString, "", "", "", docPath, new Notifier(), Customer, settings["DMProxyUrl"]);
 
             Console.WriteLine("SaveSettings: " + wrapper.SaveSettings(true, "https://arkiv.example:8083/", "labsak", "passord", Guid.NewGuid(), "", "").Result);
-            // The archive part as the archive holds it: the request CreateAndSetupNewArchive sends (that
-            // method names WPF's MessageBox, so it can't run under Mono).
             if (wrapper.GetSeriesByName("Saksarkiv").Result.Count == 0)
                 SetUpArchive("Saksarkiv", "Arkivnøkkel");
             foreach (DocumasterSerie serie in wrapper.GetSeries().Result)
@@ -54,14 +44,14 @@ namespace DocumasterExample
             long serieId = wrapper.GetSeriesByName("Saksarkiv").Result.Single().Id;
             Console.WriteLine("GetSeriesByName(Saksarkiv): " + serieId);
 
-            int listId = DBUtils.GetScalarFromSql<int>(connectionString, "SELECT Id FROM tbArkivListe WHERE ArkivNavn = @Navn", false, new SqlParameter("Navn", "Saksarkiv"));
+            int listId = DBUtils.GetScalarFromSql<int>(ConnectionString, "SELECT Id FROM tbArkivListe WHERE ArkivNavn = @Navn", false, new SqlParameter("Navn", "Saksarkiv"));
             if (listId == 0)
                 listId = PutInRows(serieId, docPath);
 
             // The entities as the programs load them: NHibernate with the LabSakData mappings.
             List<ArkivSak> cases;
             List<Dokument> docs;
-            ISessionFactory sf = Fluently.Configure().Database(MsSqlConfiguration.MsSql2005.ConnectionString(connectionString))
+            ISessionFactory sf = Fluently.Configure().Database(MsSqlConfiguration.MsSql2005.ConnectionString(ConnectionString))
                 .Mappings(m => m.FluentMappings.AddFromAssemblyOf<ArkivSak>()).BuildSessionFactory();
             using (ISession session = sf.OpenSession())
             {
@@ -80,7 +70,7 @@ namespace DocumasterExample
             {
                 // One archive case file per meeting, dated by its first document: its id is recorded with
                 // the first document sent.
-                Guid remoteId = DBUtils.GetScalarFromSql<Guid>(connectionString, "SELECT RemoteId FROM DocumasterTransfersForMeeting WHERE MeetingId = @MeetingId AND AlisteId = @AlisteId", false,
+                Guid remoteId = DBUtils.GetScalarFromSql<Guid>(ConnectionString, "SELECT RemoteId FROM DocumasterTransfersForMeeting WHERE MeetingId = @MeetingId AND AlisteId = @AlisteId", false,
                     new SqlParameter("MeetingId", doc.MøteId), new SqlParameter("AlisteId", listId));
                 bool exists = remoteId != Guid.Empty;
                 if (!exists)
@@ -114,42 +104,12 @@ namespace DocumasterExample
             Print("SELECT RemoteId, MeetingId, Utvalg, Innkalling_Id, Motebok_Id, DateTransferred FROM DocumasterTransfersForMeeting WHERE AlisteId = @p0", listId);
         }
 
-        private static T Call<T>(string route, object body = null)
-        {
-            string url = "api/" + customer + "/" + route;
-            HttpResponseMessage response = (body == null ? proxy.GetAsync(url) : proxy.PostAsJsonAsync(url, body)).Result;
-            response.EnsureSuccessStatusCode();
-            return response.Content.ReadAsAsync<T>().Result;
-        }
-
-        private static void SetUpArchive(string title, string classificationTitle)
-        {
-            var system = new DMKlassificationSystem { Title = classificationTitle, CreatedBy = "Admin" };
-            var archive = new DMArchive { Title = title, CreatedBy = "Admin" };
-            archive.ArchiveParts.Add(new DMArchivePart { Title = title, CreatedBy = "Admin", PrimaryKlassificationSystem = system, KlassificationSystemLink = new DMKlassificationLinkToArchivePart() });
-            var transfer = new DMArchiveTransfer { Archive = archive };
-            transfer.KlassificationSystems.Add(system);
-            Call<DMServiceResponseList<DMDocumasterResult>>("ArchiveDM/TransferArchive", transfer);
-        }
-
-        private static int Sql(string sql, params object[] values)
-        {
-            return DBUtils.Execute(connectionString, sql, false, values.Select((v, i) => new SqlParameter("p" + i, v ?? DBNull.Value)).ToArray());
-        }
-
-        private static void Print(string sql, params object[] values)
-        {
-            DataTable table = DBUtils.GetDataTableFromSql(connectionString, sql, false, values.Select((v, i) => new SqlParameter("p" + i, v)).ToArray());
-            foreach (DataRow row in table.Rows)
-                Console.WriteLine("  " + string.Join(", ", table.Columns.Cast<DataColumn>().Select(c => c.ColumnName + " " + row[c])));
-        }
-
         // An archive list tied to the archive part, its classes, two cases with documents and a
         // meeting's notice and minutes, with their files under the document path.
         private static int PutInRows(long serieId, string docPath)
         {
             Sql("INSERT INTO tbArkivListe (ArkivNavn, DocumasterSerieId) VALUES (@p0, @p1)", "Saksarkiv", serieId);
-            int listId = DBUtils.GetScalarFromSql<int>(connectionString, "SELECT Id FROM tbArkivListe WHERE ArkivNavn = @Navn", false, new SqlParameter("Navn", "Saksarkiv"));
+            int listId = DBUtils.GetScalarFromSql<int>(ConnectionString, "SELECT Id FROM tbArkivListe WHERE ArkivNavn = @Navn", false, new SqlParameter("Navn", "Saksarkiv"));
             Sql("INSERT INTO tbArkivkoder (AListeId, KKode, Navn, Far) VALUES (@p0, '0', 'Fellesfunksjoner', NULL), (@p0, '00', 'Administrasjon', '0'), "
                 + "(@p0, '002', 'Kirkegårder', '00'), (@p0, '003', 'Utleie', '00')", listId);
             Sql("INSERT INTO tbZip (Zip, City) VALUES (@p0, @p1)", "0150", "Oslo");
@@ -160,7 +120,7 @@ namespace DocumasterExample
                 + "VALUES (@p0, @p1, @p2, @p3, @p4, @p5, @p6, 'J', 'Kari Nordmann', @p7, @p8, @p9, @p10, @p11)";
             Sql(insertDoc, listId, "Søknad om leie", "soknad.pdf", "2024/00002", "00004/2024", new DateTime(2024, 2, 1), "I", "Ola Nordmann", "0150", 0, 0, null);
             Sql(insertDoc, listId, "Svar på søknad om leie", "svar.pdf", "2024/00002", "00005/2024", new DateTime(2024, 2, 5), "U", "", "", 0, 0, null);
-            int svar = DBUtils.GetScalarFromSql<int>(connectionString, "SELECT MAX(Id) FROM tbDokumenter", false);
+            int svar = DBUtils.GetScalarFromSql<int>(ConnectionString, "SELECT MAX(Id) FROM tbDokumenter", false);
             Sql("INSERT INTO tbAvsMot (Id, DokumentId, Navn, Postadresse, Postnr, Poststed, MainReceiver) VALUES (@p0, @p1, 'Ola Nordmann', 'Storgata 1', '0150', 'Oslo', 1)", Guid.NewGuid(), svar);
             Sql(insertDoc, listId, "Innkalling til møte i Fellesrådet", "innkalling.pdf", null, "00006/2024", new DateTime(2024, 3, 1), "U", "", "", 23, 3, "Fellesrådet");
             Sql(insertDoc, listId, "Møtebok fra møte i Fellesrådet", "motebok.pdf", null, "00007/2024", new DateTime(2024, 3, 10), "U", "", "", 24, 3, "Fellesrådet");
