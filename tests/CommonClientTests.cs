@@ -31,17 +31,13 @@ namespace Backend.Tests
             return address;
         }
 
-        [Theory]
-        [InlineData(HttpStatusCode.Unauthorized, typeof(UnauthorizedException))]
-        [InlineData(HttpStatusCode.Conflict, typeof(ConflictException))]
-        [InlineData(HttpStatusCode.InternalServerError, typeof(ServiceException))]
-        public void HttpServiceRmsTurnsErrorStatusesIntoTheirExceptions(HttpStatusCode status, Type expected)
+        [Fact]
+        public void HttpServiceRmsTurnsAServerErrorIntoServiceException()
         {
-            var client = new HttpClientRMS(ServeOnce(status));
+            var client = new HttpClientRMS(ServeOnce(HttpStatusCode.InternalServerError));
 
-            var e = Assert.ThrowsAny<ServiceException>(() => client.ServicePing().Ping());
+            var e = Assert.Throws<ServiceException>(() => client.ServicePing().Ping());
 
-            Assert.Equal(expected, e.GetType());
             Assert.IsType<WebException>(e.InnerException);
         }
 

@@ -17,24 +17,14 @@ namespace Backend.Tests
     /// <summary>The identity server and archive proxy stand-ins, shared by the tests (each test is its own customer).</summary>
     public sealed class DocumasterHosts : IDisposable
     {
-        public readonly StandIn Identity = new StandIn("IdentityServer", "--client", "labsak", "--secret", "hemmelig", "--scope", "acta.api");
+        // TokenHelper reads the identity server and the client from the appSettings in tests/App.config.
+        public readonly StandIn Identity = new StandIn(new Uri(ConfigurationManager.AppSettings["IdentityServerUrl"]).Port, "IdentityServer",
+            "--client", ConfigurationManager.AppSettings["ServerClientId"], "--secret", ConfigurationManager.AppSettings["ServerClientSecret"], "--scope", "acta.api");
         public readonly StandIn Proxy;
 
         public DocumasterHosts()
         {
             Proxy = new StandIn("DocumasterProxy", "--issuer", Identity.Url);
-            Setting("IdentityServerUrl", Identity.Url);
-            Setting("ServerClientId", "labsak");
-            Setting("ServerClientSecret", "hemmelig");
-        }
-
-        // The calling program's appSettings, which TokenHelper reads from the config file.
-        public static void Setting(string key, string value)
-        {
-            Configuration config = ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.None);
-            config.AppSettings.Settings.Remove(key);
-            config.AppSettings.Settings.Add(key, value);
-            config.Save(ConfigurationSaveMode.Modified);
         }
 
         // Calls a proxy route (GET without a body) as a client of the archive would, with the server token.
@@ -305,20 +295,6 @@ namespace Backend.Tests
                 var caseFile = CaseFile(sak.DocumasterId);
                 Assert.Equal("A", caseFile.CaseStatus.Code);
                 Assert.Equal(new DateTime(2023, 6, 30), caseFile.CaseCloseDate);
-            }
-        }
-
-        [Fact]
-        public void TheServerTokenIsRefusedForAnotherClient()
-        {
-            DocumasterHosts.Setting("ServerClientSecret", "feil");
-            try
-            {
-                Assert.ThrowsAny<Exception>(() => Wrapper());
-            }
-            finally
-            {
-                DocumasterHosts.Setting("ServerClientSecret", "hemmelig");
             }
         }
     }

@@ -107,7 +107,8 @@ namespace Backend.Tests
 
         private static string Checksum(byte[] data)
         {
-            return FileChecksum.GenerateChecksum(new MemoryStream(data));
+            using (var md5 = System.Security.Cryptography.MD5.Create())
+                return string.Concat(md5.ComputeHash(data).Select(b => b.ToString("X2")));
         }
 
         private object QueValue(string column, Guid id)

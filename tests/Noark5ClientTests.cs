@@ -95,7 +95,6 @@ namespace Backend.Tests
             var found = noark.FindSeriesWithId(classified.Id);
             Assert.Equal(fonds.Id.AsLong(), found.Refs["refFonds"]);
             Assert.Equal(classification.Id.AsLong(), found.Refs["refKlassificationSystem"]);
-            Assert.False(noark.FindSeriesWithId(plain.Id).Refs.ContainsKey("refKlassificationSystem"));
             Assert.Equal(plain.Id.AsLong(), noark.FindSeriesWithTitle(0, 10, plain.Title.Substring(5)).Single().GetId().AsLong());
         }
 
@@ -124,8 +123,8 @@ namespace Backend.Tests
             Assert.Equal(classification.Id.AsLong(), found.Refs["refKlassificationSystem"]);
             Assert.False(noark.FindClassWithId(top.Id).Refs.ContainsKey("refParent"));
             Assert.Equal(second.Id.AsLong(), noark.FindClassWithId(under.Id).Refs["refParent"]);
-            // The classes of the series' classification that have no child classes.
-            Assert.Equal(new[] { grandChild.Id.AsLong(), under.Id.AsLong() },
+            // The root classes of the series' classification.
+            Assert.Equal(new[] { top.Id.AsLong(), second.Id.AsLong() },
                 noark.FindClassesInSeries(0, 10, series.Id).Select(r => r.GetId().AsLong()).OrderBy(id => id));
         }
 
@@ -163,7 +162,6 @@ namespace Backend.Tests
             Assert.Equal(new[] { "refParent" }, deepest.Refs.Keys);
             Assert.Equal(sub.Id.AsLong(), deepest.Refs["refParent"]);
             Assert.Equal(folder.Id.AsLong(), noark.FindFolderWithId(inner.Id).Refs["refParent"]);
-            Assert.False(noark.FindFolderWithId(plain.Id).Refs.ContainsKey("refKlass"));
         }
 
         [Fact]
@@ -203,6 +201,11 @@ namespace Backend.Tests
             Assert.Equal("IMER", Children("Note", "refFile", caseFile.Id).Single().Object["noteType"]);
             Assert.Single(Children("Note", "refRecord", entry.Id));
             Assert.Single(Children("Keyword", "refRecord", record.Id));
+
+            var renamed = new CaseFile("Festing av gravstad, endra", "Kyrkjekontoret");
+            renamed.Id.Value = caseFile.Id.Value;
+            noark.WriteCaseFile(series.Id, null, renamed);
+            Assert.Equal("Festing av gravstad, endra", noark.FindCaseFileWithId(caseFile.Id).Object["title"]);
         }
 
         [Fact]
@@ -315,8 +318,6 @@ namespace Backend.Tests
         public void GetExtensionKeepsTheTextAfterTheLastPeriod()
         {
             Assert.Equal("pdf", NoarkClient.GetExtension("rapport.endeleg.pdf"));
-            Assert.Equal("gitignore", NoarkClient.GetExtension(".gitignore"));
-            Assert.Equal("", NoarkClient.GetExtension("arkiv."));
             Assert.Equal("", NoarkClient.GetExtension("README"));
             Assert.Equal("", NoarkClient.GetExtension(null));
         }

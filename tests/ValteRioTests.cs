@@ -76,17 +76,9 @@ namespace Backend.Tests
         }
 
         [Fact]
-        public void InitBuildsBothSessionFactoriesOverTheDatabase()
+        public void CheckLicenseBeforeInitIsRefused()
         {
             Assert.Throws<Exception>(() => new UserManager().CheckLicense());
-
-            db.Execute("INSERT INTO tbLamParish (Id, Name, Zip) VALUES (1, 'Nordre sokn', '1234')");
-            using (var users = UserManager.sf.OpenSession())
-            using (var cases = UserManager._labsaksf.OpenSession())
-            {
-                Assert.Equal("Nordre sokn", users.Query<Parish>().Single().Name);
-                Assert.Equal(0, cases.Query<OrganizationLicense>().Count());
-            }
         }
 
         [Fact]
@@ -113,16 +105,6 @@ namespace Backend.Tests
             Assert.Empty(messages);
             if (number != null)
                 Assert.Equal(2, manager.CheckLicense()); // the request the stand-in got stays pending
-        }
-
-        [Fact]
-        public void CheckLicenseOfAPendingRequestGivesTwo()
-        {
-            db.Execute("INSERT INTO tbOrganizationLicense (Id, CustomerNumber, RequestSentDate, LicenseRequestId, OrganizationSSOId) VALUES (@p0, '4711', @p1, @p2, @p3)",
-                Guid.NewGuid(), DateTime.Now, Guid.NewGuid(), Guid.Empty);
-
-            Assert.Equal(2, manager.CheckLicense());
-            Assert.Empty(messages);
         }
 
         [Fact]

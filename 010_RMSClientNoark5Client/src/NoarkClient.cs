@@ -761,14 +761,14 @@ namespace RMSClient.Noark5.Client
         public List<SearchResults.Result> FindClassesInSeries(int offset, int limit, ObjectId seriesId)
         {
             // The query joins each Klass to its classification system's Series and keeps only rows
-            // where the "refChildren" alias has a null id. The "@null" parameter is bound to null
+            // where the "refParent" alias has a null id. The "@null" parameter is bound to null
             // so the comparison is made against null.
             return Client.ServiceSearch()
                 .Type("Klass")
                 .Alias("refKlassificationSystem", "ks")
                 .Alias("ks.refSeries", "series")
-                .Alias("refChildren", "childClass")
-                .Query("series.id=@seriesId && childClass.id=@null")
+                .Alias("refParent", "parentClass")
+                .Query("series.id=@seriesId && parentClass.id=@null")
                 .Parameter("@seriesId", seriesId)
                 .Parameter("@null", null)
                 .Search(offset, limit)

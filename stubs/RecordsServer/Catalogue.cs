@@ -3,7 +3,7 @@
 // (009 RMSClient's N5Constants, 010 NoarkClient).
 namespace RecordsServer;
 
-public enum Kind { Text, Number, Date, Bool, Code }
+public enum Kind { Text, Date, Code }
 
 public sealed class FieldDef
 {
@@ -43,7 +43,6 @@ public sealed class TypeDef
     public TypeDef(string name) { Name = name; }
 
     public TypeDef Text(params string[] names) { foreach (var n in names) Fields[n] = new FieldDef { Name = n, Kind = Kind.Text }; return this; }
-    public TypeDef Number(params string[] names) { foreach (var n in names) Fields[n] = new FieldDef { Name = n, Kind = Kind.Number }; return this; }
     public TypeDef Date(params string[] names) { foreach (var n in names) Fields[n] = new FieldDef { Name = n, Kind = Kind.Date }; return this; }
     public TypeDef Code(string name, Dictionary<string, string> codes) { Fields[name] = new FieldDef { Name = name, Kind = Kind.Code, Codes = codes }; return this; }
     public TypeDef Ref(string name, bool parent, params string[] targets) { Refs[name] = new RefDef { Name = name, Parent = parent, Targets = targets }; return this; }
@@ -60,13 +59,6 @@ public static class Catalogue
 {
     // Code lists, as N5Constants names them (code -> full name).
     public static readonly Dictionary<string, string> NoteType = new() { ["MER"] = "Merknad", ["IMER"] = "Intern merknad" };
-    public static readonly Dictionary<string, string> SeriesStatus = new() { ["A"] = "Aktiv periode", ["O"] = "Overlappingsperiode", ["P"] = "Avsluttet periode", ["U"] = "Uaktuelle mapper" };
-    public static readonly Dictionary<string, string> SignOffMethod = new() { ["BU"] = "Besvart med brev", ["BE"] = "Besvart med e-post", ["TLF"] = "Besvart på telefon", ["TE"] = "Tatt til etterretning", ["TO"] = "Tatt til orientering" };
-    public static readonly Dictionary<string, string> RecordStatus = new()
-    {
-        ["J"] = "Journalført", ["F"] = "Ferdigstilt fra saksbehandler", ["G"] = "Godkjent av leder", ["E"] = "Ekspedert", ["A"] = "Arkivert", ["U"] = "Utgår",
-        ["M"] = "Midlertidig registrering av innkommet dokument", ["S"] = "Saksbehandler har registrert innkommet dokument", ["R"] = "Reservert dokument",
-    };
     public static readonly Dictionary<string, string> CorrespondencePartyType = new()
     {
         ["EA"] = "Avsender", ["EM"] = "Mottaker", ["EK"] = "Kopimottaker", ["GM"] = "Gruppemottaker", ["IA"] = "Intern avsender", ["IM"] = "Intern mottaker", ["IK"] = "Intern kopimottaker",
@@ -78,12 +70,10 @@ public static class Catalogue
     public static readonly Dictionary<string, string> FondsStatus = new() { ["O"] = "Opprettet", ["A"] = "Avsluttet" };
     public static readonly Dictionary<string, string> VariantFormat = new() { ["P"] = "Produksjonsformat", ["A"] = "Arkivformat" };
     public static readonly Dictionary<string, string> AssociatedWithRecordAs = new() { ["H"] = "Hoveddokument", ["V"] = "Vedlegg" };
-    public static readonly Dictionary<string, string> DocumentStatus = new() { ["B"] = "Dokumentet er under redigering", ["F"] = "Dokumentet er ferdigstilt" };
     public static readonly Dictionary<string, string> CaseStatus = new()
     {
         ["B"] = "Under behandling", ["A"] = "Avsluttet", ["U"] = "Utgår", ["R"] = "Opprettet av saksbehandler", ["P"] = "Unntatt prosesstyring", ["S"] = "Avsluttet av saksbehandler", ["F"] = "Ferdig fra saksbehandler",
     };
-    public static readonly Dictionary<string, string> DocumentMedium = new() { ["E"] = "Elektronisk arkiv" };
 
     /// <summary>The screening codes this server knows, each with its description.</summary>
     public static readonly Dictionary<string, string> ScreeningCodes = new()
@@ -97,48 +87,42 @@ public static class Catalogue
     /// <summary>The list that ListValue objects for keywords belong to; it grows as keywords are written.</summary>
     public const string KeywordList = "Keyword.keyword";
 
-    private static readonly string[] Contact = { "postalAddress", "postCode", "postalTown", "country", "email", "telephone", "contactPerson", "organisationNumber" };
-
     public static readonly List<TypeDef> Types = new()
     {
-        new TypeDef("Fonds").Text("title", "description").Code("fondsStatus", FondsStatus).Code("documentMedium", DocumentMedium)
+        new TypeDef("Fonds").Text("title").Code("fondsStatus", FondsStatus)
             .Back("refFondsCreator", "FondsCreator", "refFonds").Require("title").Closes("fondsStatus", "A"),
-        new TypeDef("FondsCreator").Text("fondsCreatorId", "fondsCreatorName", "description").Ref("refFonds", true, "Fonds")
+        new TypeDef("FondsCreator").Text("fondsCreatorId", "fondsCreatorName").Ref("refFonds", true, "Fonds")
             .Require("fondsCreatorId", "fondsCreatorName", "refFonds"),
-        new TypeDef("Series").Text("title", "description").Code("seriesStatus", SeriesStatus).Code("documentMedium", DocumentMedium)
-            .Date("seriesStartDate", "seriesEndDate").Ref("refFonds", true, "Fonds").Ref("refKlassificationSystem", false, "KlassificationSystem")
-            .Require("title", "refFonds").Closes("seriesStatus", "P"),
-        new TypeDef("KlassificationSystem").Text("title", "description", "klassificationType")
+        new TypeDef("Series").Text("title").Ref("refFonds", true, "Fonds").Ref("refKlassificationSystem", false, "KlassificationSystem")
+            .Require("title", "refFonds"),
+        new TypeDef("KlassificationSystem").Text("title")
             .Back("refSeries", "Series", "refKlassificationSystem").Require("title"),
-        new TypeDef("Klass").Text("classId", "title", "description")
+        new TypeDef("Klass").Text("classId", "title")
             .Ref("refParent", true, "Klass").Ref("refKlassificationSystem", true, "KlassificationSystem")
             .Back("refChildren", "Klass", "refParent").Require("classId", "title", "refKlassificationSystem"),
-        new TypeDef("Folder").Text("title", "officialTitle", "description").Code("documentMedium", DocumentMedium)
+        new TypeDef("Folder").Text("title")
             .Ref("refParent", true, "Folder", "CaseFile").Ref("refSeries", true, "Series").Ref("refKlass", false, "Klass")
             .Back("refExtId", "ExtId", "refFile").Require("title", "refSeries|refParent"),
-        new TypeDef("CaseFile").Text("title", "officialTitle", "description", "administrativeUnit", "caseResponsible")
-            .Date("caseDate").Number("caseYear", "caseSequenceNumber").Code("caseStatus", CaseStatus).Code("documentMedium", DocumentMedium)
+        new TypeDef("CaseFile").Text("title", "officialTitle", "administrativeUnit")
+            .Date("caseDate").Code("caseStatus", CaseStatus)
             .Ref("refSeries", true, "Series").Ref("refKlass", false, "Klass")
             .Back("refExtId", "ExtId", "refFile").Require("title", "refSeries").Closes("caseStatus", "A"),
-        new TypeDef("CaseParty").Text("casePartyRole", "name").Text(Contact).Ref("refCaseFile", true, "CaseFile")
+        new TypeDef("CaseParty").Text("casePartyRole", "name").Ref("refCaseFile", true, "CaseFile")
             .Require("name", "refCaseFile"),
-        new TypeDef("BasicRecord").Text("title", "officialTitle", "description").Code("documentMedium", DocumentMedium)
+        new TypeDef("BasicRecord").Text("title")
             .Ref("refFile", true, "CaseFile", "Folder").Back("refExtId", "ExtId", "refRecord").Require("title", "refFile"),
-        new TypeDef("RegistryEntry").Text("title", "officialTitle", "description")
-            .Code("recordType", RecordType).Code("recordStatus", RecordStatus).Code("signOffMethod", SignOffMethod).Code("documentMedium", DocumentMedium)
-            .Date("recordDate", "documentDate", "receivedDate", "sentDate", "dueDate").Number("recordYear", "recordSequenceNumber")
+        new TypeDef("RegistryEntry").Text("title").Code("recordType", RecordType)
             .Ref("refFile", true, "CaseFile").Back("refExtId", "ExtId", "refRecord")
-            .Require("title", "recordType", "refFile").Closes("recordStatus", "A"),
-        new TypeDef("CorrespondenceParty").Text("name").Text(Contact).Code("correspondencePartyType", CorrespondencePartyType)
+            .Require("title", "recordType", "refFile"),
+        new TypeDef("CorrespondenceParty").Text("name").Code("correspondencePartyType", CorrespondencePartyType)
             .Ref("refRegistryEntry", true, "RegistryEntry").Require("name", "correspondencePartyType", "refRegistryEntry"),
-        new TypeDef("DocumentDescription").Text("title", "description", "documentType").Number("documentNumber")
-            .Code("associatedWithRecordAs", AssociatedWithRecordAs).Code("documentStatus", DocumentStatus).Code("documentMedium", DocumentMedium)
+        new TypeDef("DocumentDescription").Text("title").Code("associatedWithRecordAs", AssociatedWithRecordAs)
             .Ref("refRecord", true, "BasicRecord", "RegistryEntry").Back("refExtId", "ExtId", "refDocumentDescription")
-            .Require("title", "associatedWithRecordAs", "refRecord").Closes("documentStatus", "F"),
+            .Require("title", "associatedWithRecordAs", "refRecord"),
         // referenceDocumentFile holds the id of a file sent to dots/v1/upload.
-        new TypeDef("DocumentObject").Text("referenceDocumentFile", "format").Number("versionNumber").Code("variantFormat", VariantFormat)
+        new TypeDef("DocumentObject").Text("referenceDocumentFile", "format").Code("variantFormat", VariantFormat)
             .Ref("refDocumentDescription", true, "DocumentDescription").Require("referenceDocumentFile", "variantFormat", "refDocumentDescription"),
-        new TypeDef("Note").Text("noteText").Code("noteType", NoteType).Date("noteDate")
+        new TypeDef("Note").Text("noteText").Code("noteType", NoteType)
             .Ref("refFile", true, "CaseFile", "Folder").Ref("refRecord", true, "BasicRecord", "RegistryEntry").Ref("refDocumentDescription", true, "DocumentDescription")
             .Require("noteText", "refFile|refRecord|refDocumentDescription"),
         new TypeDef("Keyword").Text("keyword")
@@ -147,8 +131,8 @@ public static class Catalogue
         new TypeDef("ExtId").Text("system", "extId")
             .Ref("refFile", true, "CaseFile", "Folder").Ref("refRecord", true, "BasicRecord", "RegistryEntry").Ref("refDocumentDescription", true, "DocumentDescription")
             .Require("system", "extId", "refFile|refRecord|refDocumentDescription"),
-        // Values of the code lists ("Type.field") and of the keyword list; kept by the server, not written by callers.
-        new TypeDef("ListValue").Text("listName", "value", "description").Locked(),
+        // Values of the keyword list; kept by the server, not written by callers.
+        new TypeDef("ListValue").Text("listName", "value").Locked(),
     };
 
     public static TypeDef Find(string name)

@@ -44,21 +44,11 @@ public sealed class Store
     /// <summary>Uploaded files and asynchronous extracts, by id.</summary>
     public readonly Dictionary<string, (string Name, byte[] Data)> Files = new();
 
-    public Store()
-    {
-        // The code lists become ListValue objects named "Type.field", so callers can search them.
-        foreach (var type in Catalogue.Types)
-            foreach (var field in type.Fields.Values.Where(f => f.Kind == Kind.Code))
-                foreach (var code in field.Codes)
-                    AddListValue(type.Name + "." + field.Name, code.Key, code.Value);
-    }
-
-    private void AddListValue(string list, string value, string description)
+    private void AddListValue(string list, string value)
     {
         var o = Add(Catalogue.Get("ListValue"));
         o.Fields["listName"] = list;
         o.Fields["value"] = value;
-        if (description != null) o.Fields["description"] = description;
     }
 
     private Obj Add(TypeDef type)
@@ -271,9 +261,6 @@ public sealed class Store
         string name = type.Name + "." + f.Name;
         switch (f.Kind)
         {
-            case Kind.Number:
-                if (v.ValueKind != JsonValueKind.Number || !v.TryGetInt64(out var n)) throw new Fault(400, name + " takes a whole number");
-                return n;
             case Kind.Date:
                 if (v.ValueKind != JsonValueKind.String || !DateTimeOffset.TryParse(v.GetString(), CultureInfo.InvariantCulture, DateTimeStyles.None, out _))
                     throw new Fault(400, name + " takes a date");
@@ -295,7 +282,7 @@ public sealed class Store
             throw new Fault(400, "no uploaded file with id " + file);
         if (o.Fields.TryGetValue("keyword", out var keyword)
             && !OfType("ListValue").Any(l => (string)l.Fields["listName"] == Catalogue.KeywordList && (string)l.Fields["value"] == (string)keyword))
-            AddListValue(Catalogue.KeywordList, (string)keyword, null);
+            AddListValue(Catalogue.KeywordList, (string)keyword);
     }
 
     public void Screen(Obj o, string code, bool recursive, Identity who)

@@ -242,7 +242,8 @@ public sealed class Engine : IDisposable
         var functions = new Dictionary<string, TableFunction>(StringComparer.OrdinalIgnoreCase);
         using var command = connection.CreateCommand();
         command.Transaction = transaction;
-        command.CommandText = "SELECT count(*) FROM sqlite_master WHERE name = '" + Functions + "'";
+        command.CommandText = "SELECT count(*) FROM sqlite_master WHERE name = $name";
+        command.Parameters.AddWithValue("$name", Functions);
         if ((long)command.ExecuteScalar() == 0) return functions;
         command.CommandText = "SELECT Name, Parameters, Body FROM " + Functions;
         using var reader = command.ExecuteReader();

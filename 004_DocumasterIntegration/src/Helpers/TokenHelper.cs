@@ -9,25 +9,23 @@ namespace DocumasterIntegration.Helpers
 	/// <summary>
 	/// Gets the server's own access token from the identity server's token endpoint (client
 	/// credentials). The identity server address and the client come from the calling program's
-	/// appSettings: IdentityServerUrl, ServerClientId and ServerClientSecret, read from its config file at
-	/// each call.
+	/// appSettings: IdentityServerUrl, ServerClientId and ServerClientSecret.
 	/// </summary>
 	public static class TokenHelper
 	{
 		public static string GetServerAuthHeader(string scope)
 		{
-			KeyValueConfigurationCollection settings = ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.None).AppSettings.Settings;
 			var form = new FormUrlEncodedContent(new Dictionary<string, string>
 			{
 				{ "grant_type", "client_credentials" },
-				{ "client_id", settings["ServerClientId"].Value },
-				{ "client_secret", settings["ServerClientSecret"].Value },
+				{ "client_id", ConfigurationManager.AppSettings["ServerClientId"] },
+				{ "client_secret", ConfigurationManager.AppSettings["ServerClientSecret"] },
 				{ "scope", scope }
 			});
 
 			using (HttpClient client = new HttpClient())
 			{
-				HttpResponseMessage response = client.PostAsync(settings["IdentityServerUrl"].Value.TrimEnd('/') + "/connect/token", form).Result;
+				HttpResponseMessage response = client.PostAsync(ConfigurationManager.AppSettings["IdentityServerUrl"].TrimEnd('/') + "/connect/token", form).Result;
 				string body = response.Content.ReadAsStringAsync().Result;
 				if (!response.IsSuccessStatusCode)
 				{

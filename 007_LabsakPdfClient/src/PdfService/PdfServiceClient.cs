@@ -70,17 +70,6 @@ namespace LabsakPdfClient.PdfService {
         
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://tempuri.org/", Order=0)]
         public System.IO.Stream FileByteStream;
-        
-        public RemoteFileInfo() {
-        }
-        
-        public RemoteFileInfo(int DocId, string FileExtension, string FileName, long Length, System.IO.Stream FileByteStream) {
-            this.DocId = DocId;
-            this.FileExtension = FileExtension;
-            this.FileName = FileName;
-            this.Length = Length;
-            this.FileByteStream = FileByteStream;
-        }
     }
     
     [System.Diagnostics.DebuggerStepThroughAttribute()]
@@ -96,15 +85,6 @@ namespace LabsakPdfClient.PdfService {
         
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://tempuri.org/", Order=2)]
         public byte[] PdfDocument;
-        
-        public OrderResponse() {
-        }
-        
-        public OrderResponse(System.Guid OrderId, string OrderMessage, byte[] PdfDocument) {
-            this.OrderId = OrderId;
-            this.OrderMessage = OrderMessage;
-            this.PdfDocument = PdfDocument;
-        }
     }
     
     [System.Diagnostics.DebuggerStepThroughAttribute()]
@@ -114,13 +94,6 @@ namespace LabsakPdfClient.PdfService {
         
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://tempuri.org/", Order=0)]
         public string FileName;
-        
-        public RemoteSimpleFileInfo1() {
-        }
-        
-        public RemoteSimpleFileInfo1(string FileName) {
-            this.FileName = FileName;
-        }
     }
     
     [System.Diagnostics.DebuggerStepThroughAttribute()]
@@ -139,16 +112,6 @@ namespace LabsakPdfClient.PdfService {
         
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://tempuri.org/", Order=3)]
         public bool SendEmail;
-        
-        public PdfMergeJob() {
-        }
-        
-        public PdfMergeJob(string Email, string FileFriendlyName, LabsakPdfClient.PdfService.RemoteSimpleFileInfo[] Fileinfos, bool SendEmail) {
-            this.Email = Email;
-            this.FileFriendlyName = FileFriendlyName;
-            this.Fileinfos = Fileinfos;
-            this.SendEmail = SendEmail;
-        }
     }
     
     [System.Diagnostics.DebuggerStepThroughAttribute()]
@@ -156,22 +119,6 @@ namespace LabsakPdfClient.PdfService {
     public partial class PdfServiceClient : System.ServiceModel.ClientBase<LabsakPdfClient.PdfService.IPdfService>, LabsakPdfClient.PdfService.IPdfService {
         
         public PdfServiceClient() {
-        }
-        
-        public PdfServiceClient(string endpointConfigurationName) : 
-                base(endpointConfigurationName) {
-        }
-        
-        public PdfServiceClient(string endpointConfigurationName, string remoteAddress) : 
-                base(endpointConfigurationName, remoteAddress) {
-        }
-        
-        public PdfServiceClient(string endpointConfigurationName, System.ServiceModel.EndpointAddress remoteAddress) : 
-                base(endpointConfigurationName, remoteAddress) {
-        }
-        
-        public PdfServiceClient(System.ServiceModel.Channels.Binding binding, System.ServiceModel.EndpointAddress remoteAddress) : 
-                base(binding, remoteAddress) {
         }
         
         public LabsakPdfClient.PdfService.OrderResponse OrderPdfConversion(LabsakPdfClient.PdfService.RemoteFileInfo request) {

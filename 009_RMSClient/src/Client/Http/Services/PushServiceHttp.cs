@@ -39,9 +39,9 @@ namespace RMSClient.Client.Http.Services
         public IPushServiceCreateUpdate Create(ObjectId id, String type)
         {
             AddAction("create", new Push.PushAction().SetId(id.Value).SetType(type));
-            // Keyed by the id's current value, so creating two records with the same temporary id
-            // throws on the duplicate key.
-            this.objectIds.Add((string)id.Value, id);
+            // Keyed by the id's current value as text (a temporary id or the server's id), so
+            // creating two records with the same id throws on the duplicate key.
+            this.objectIds.Add(id.ToString(), id);
 
             return this;
         }
