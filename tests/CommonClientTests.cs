@@ -78,13 +78,24 @@ namespace Backend.Tests
 
         private enum Order { Ascending }
 
-        [Fact]
-        public void QueryStringEncodesValuesAndJoinsParameters()
+        // Under Mono, HttpUtility's first encoding in a domain without an entry assembly swaps the
+        // domain's configuration for the web one, which hides tests/App.config from TokenHelper;
+        // so Format encodes in a domain of its own.
+        private static void FormatPairs()
         {
             var pairs = new LinkedList<KeyValuePair<string, string>>();
             pairs.AddLast(new KeyValuePair<string, string>("q", "a b&c"));
             pairs.AddLast(new KeyValuePair<string, string>("t", "x"));
-            Assert.Equal("q=a+b%26c&t=x", QueryString.Format(pairs));
+            AppDomain.CurrentDomain.SetData("query", QueryString.Format(pairs));
+        }
+
+        [Fact]
+        public void QueryStringEncodesValuesAndJoinsParameters()
+        {
+            AppDomain domain = AppDomain.CreateDomain("QueryString", null, AppDomain.CurrentDomain.SetupInformation);
+            domain.DoCallBack(FormatPairs);
+            Assert.Equal("q=a+b%26c&t=x", domain.GetData("query"));
+            AppDomain.Unload(domain);
 
             string query = "search?";
             QueryString.AddIntParam(ref query, "limit", 5);
