@@ -12,7 +12,7 @@ using Xunit;
 
 namespace Backend.Tests
 {
-    public class CommonClientTests
+    public class CommonClientTests : IClassFixture<LicenseServerFixture>
     {
         // Answers one request with the given status, so a service call sees that reply.
         private static string ServeOnce(HttpStatusCode status)
@@ -39,6 +39,23 @@ namespace Backend.Tests
             var e = Assert.Throws<ServiceException>(() => client.ServicePing().Ping());
 
             Assert.IsType<WebException>(e.InnerException);
+        }
+
+        [Fact]
+        public void IgnoringCertificateErrorsReachesAServerWhoseCertificateNamesOtherHosts()
+        {
+            // The licence stand-in on 443 has a certificate for its host names, not for 127.0.0.1.
+            var client = new HttpClientRMS("https://127.0.0.1/", "https://127.0.0.1/", "/usr/local/share/ca-certificates/licenseserver.crt", "", true);
+            try
+            {
+                var e = Assert.Throws<ServiceException>(() => client.ServicePing().Ping());
+
+                Assert.Equal(WebExceptionStatus.ProtocolError, ((WebException)e.InnerException).Status);
+            }
+            finally
+            {
+                ServicePointManager.ServerCertificateValidationCallback = null;
+            }
         }
 
         [Fact]

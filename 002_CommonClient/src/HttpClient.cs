@@ -57,7 +57,7 @@ namespace CommonClient
 
         private bool AcceptAllCertificates(object sender, X509Certificate certificate, X509Chain chain, SslPolicyErrors sslPolicyErrors)
         {
-            return sslPolicyErrors == SslPolicyErrors.None;
+            return true;
         }
     }
     /// <summary>
