@@ -139,6 +139,7 @@ namespace Backend.Tests
         [Fact]
         public void WaitingDocumentsOnDiskAndInTheDatabaseBecomeTheirNextPdfVersion()
         {
+            Queue(99, "slettet.txt", inDatabase: true); // no such document: the row is dropped
             Document("brev.txt", "Til menighetsrådet\nMøtet flyttes.");
             Queue(11, "brev.txt");
             PdfVersion(11, "eldre");
@@ -216,10 +217,13 @@ namespace Backend.Tests
             Queue(42, "budsjett.txt", group: onDisk, index: 2, email: "rad@menighet.example");
             Queue(41, "saksliste.txt", group: onDisk, index: 1, email: "rad@menighet.example");
             Queue(StoredDocument("Protokoll"), "protokoll.txt", inDatabase: true, group: inDatabase, email: "leder@menighet.example");
+            Guid refused = Queue(43, "budsjett.txt", group: Guid.NewGuid(), email: "ingen adresse");
 
             que.ProcessGroupedDocsForMerging();
 
-            Assert.Equal(0, Count("tblPdfQue"));
+            // The order the service refuses stays in the queue for the next call.
+            Assert.Equal(1, Count("tblPdfQue"));
+            Assert.Equal(refused, db.Scalar("SELECT PK_QueId FROM tblPdfQue WHERE QueStatus = 0"));
             // Each mail is a PDF and a text file with the address, named by the order.
             var pages = Directory.GetFiles(root + "mail", "*.txt").ToDictionary(
                 mail => File.ReadAllLines(mail)[0], mail => Pages(File.ReadAllBytes(Path.ChangeExtension(mail, ".pdf"))));

@@ -204,10 +204,13 @@ namespace LabsakPdfClient
                     if(sendtoemail != "")
                     {
                         //service client
-                        OrderPdfByEmail(sendtoemail, "Innkalling", fileInfos.ToArray(), DocInDatabase);
+                        // A group whose order fails keeps its rows and is ordered again on the
+                        // next call, until the day-old cleanup drops them.
+                        if (!OrderPdfByEmail(sendtoemail, "Innkalling", fileInfos.ToArray(), DocInDatabase))
+                            continue;
                     }
-                    // The rows are deleted whether or not an email was ordered, and whatever
-                    // OrderPdfByEmail returned.
+                    // The rows are deleted once the email is ordered, or at once when the group
+                    // has no address.
                     foreach (var row in group)
                     {
                         RemoveFromQue((Guid)row["Pk_QueId"]);
@@ -349,15 +352,16 @@ namespace LabsakPdfClient
             {
                 OleDbCommand byteComm = new OleDbCommand("SELECT DocData FROM tbDokumenter WHERE Id = ?", _LabSakConnection);
                 byteComm.Parameters.AddWithValue("@DocId", docId);
-                OleDbDataReader reader = byteComm.ExecuteReader();
-                reader.Read();
-                // GetBytes with a null buffer copies nothing and returns the field's full length.
-                // For a 52,000-byte value the array gets 52,000 bytes, and the second call fills
-                // it from offset 0.
-                Byte[] data = new Byte[reader.GetBytes(0, 0, null, 0, Int32.MaxValue)];
-                reader.GetBytes(0, 0, data, 0, data.Length);
-                reader.Close();
-                return data;
+                using (OleDbDataReader reader = byteComm.ExecuteReader())
+                {
+                    reader.Read();
+                    // GetBytes with a null buffer copies nothing and returns the field's full length.
+                    // For a 52,000-byte value the array gets 52,000 bytes, and the second call fills
+                    // it from offset 0.
+                    Byte[] data = new Byte[reader.GetBytes(0, 0, null, 0, Int32.MaxValue)];
+                    reader.GetBytes(0, 0, data, 0, data.Length);
+                    return data;
+                }
             }
             catch(Exception e)
             {
@@ -512,8 +516,8 @@ namespace LabsakPdfClient
 		}
 
         /// <summary>
-        /// Converts a document held in memory and returns true only after the PDF version row is
-        /// written. An empty OrderId means the service failed to convert. Exceptions, including
+        /// Converts a document held in memory and returns true once the PDF version row is
+        /// written, or at once for an unchanged checksum. An empty OrderId means the service failed to convert. Exceptions, including
         /// those WritePdfToDatabase rethrows, are logged at Debug and give false.
         /// </summary>
         public Boolean CreatePdf(Byte[] Filedata, String Filename, Int32 DocId, Int32 AlisteId, String AKode, String DocumentName, Int32 UserId)
@@ -544,6 +548,10 @@ namespace LabsakPdfClient
                         log.Info("Feil i konvertering til pdf: " + response.OrderMessage);
                     }
                 }
+                else
+                {
+                    retVal = true; //no new file to create pdf for 
+                }
             }
             catch (Exception e)
             {
@@ -555,7 +563,8 @@ namespace LabsakPdfClient
         /// <summary>
         /// Each file is uploaded on its own and referred to by the name the service returns. A file
         /// whose returned name is empty is left out of the job, and no job is sent when nothing was
-        /// uploaded. Returns true only for the exact reply "alt ok".
+        /// uploaded. Returns true when the service took the order: a reply with an order id, or
+        /// "alt ok".
         /// </summary>
         public Boolean OrderPdfByEmail(String EmailTo,String Filename,RemoteFileInfo[] filestomerge,Boolean DocInDatabase)
         {
@@ -611,7 +620,7 @@ namespace LabsakPdfClient
                 if (listFiles.Count > 0)
                 {
                     OrderResponse response = proxy1.OrderPdfConversions(Job);
-                    if(response.OrderMessage=="alt ok") //this is returned if the file to convert already is a pdf and only did a simple merge, and that has been logged already
+                    if(response.OrderId != Guid.Empty || response.OrderMessage=="alt ok") //"alt ok" is returned if the file to convert already is a pdf and only did a simple merge, and that has been logged already
                     {
                         //nothing else to log
                         retVal = true;

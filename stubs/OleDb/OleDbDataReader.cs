@@ -4,7 +4,7 @@ using System.Data.SqlClient;
 
 namespace System.Data.OleDb
 {
-    internal sealed class OleDbDataReader
+    internal sealed class OleDbDataReader : IDisposable
     {
         private readonly SqlDataReader reader;
 
@@ -23,9 +23,9 @@ namespace System.Data.OleDb
             return reader.GetBytes(ordinal, dataIndex, buffer, bufferIndex, length);
         }
 
-        public void Close()
+        public void Dispose()
         {
-            reader.Close();
+            reader.Dispose();
         }
     }
 }
