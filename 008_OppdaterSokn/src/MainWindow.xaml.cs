@@ -17,7 +17,7 @@ namespace OppdaterSokn
     public partial class MainWindow : Window
     {
         /// <summary>
-        /// Opened and closed by each update run. ClearTables uses a separate connection of its own.
+        /// Opened and closed by each update run. ClearTables runs in the update's transaction on it.
         /// </summary>
         private OleDbConnection TelsaLiaConnection;
         /// <summary>
@@ -37,6 +37,7 @@ namespace OppdaterSokn
                 Cursor = Cursors.Wait;
                 // Disabled so the window cannot be closed while the tbZip transaction is open.
                 btnClose.IsEnabled = false;
+                btnUpdate.IsEnabled = btnUpdateZip.IsEnabled = false;
                 SokneKatalogService.SokneKatalogServiceClient client = new OppdaterSokn.SokneKatalogService.SokneKatalogServiceClient();
                 TelsaLiaConnection.Open();
                 OleDbTransaction tr = TelsaLiaConnection.BeginTransaction();
@@ -48,6 +49,7 @@ namespace OppdaterSokn
                 // Progress is only known once the full list has been fetched. An empty list gives
                 // Maximum 0, and after the commit the table is left empty.
                 var treff = client.GetPostnr();
+                client.Close();
                 var count = 0;
                 progSokn.Maximum = treff.Count();
                 foreach (SokneKatalogService.Postnummer p in treff)
@@ -97,6 +99,7 @@ namespace OppdaterSokn
                 Cursor = Cursors.Arrow;
                 txtProgress.Text = "Fullført";
                 btnClose.IsEnabled = true;
+                btnUpdate.IsEnabled = btnUpdateZip.IsEnabled = true;
                 TelsaLiaConnection.Close();
             }
         }
@@ -112,10 +115,14 @@ namespace OppdaterSokn
             {
                 TelsaLiaConnection.Open();
                 Cursor = Cursors.Wait;
+                // Changes made on the server while this run fetches and writes are fetched again
+                // by the next changed-only download.
+                DateTime started = DateTime.Now;
                 
-                // Closing is blocked while the connection and transaction are in use. The finally
-                // block re-enables it.
+                // Closing and the other runs are blocked while the connection and transaction are
+                // in use. The finally block re-enables them.
                 btnClose.IsEnabled = false;
+                btnUpdate.IsEnabled = btnUpdateZip.IsEnabled = false;
                 string sql = "";
                 SokneKatalogService.SokneKatalogServiceClient client = new OppdaterSokn.SokneKatalogService.SokneKatalogServiceClient();
                 List<SokneKatalogService.SoknDTO> sokneList = new List<SokneKatalogService.SoknDTO>();
@@ -154,19 +161,23 @@ namespace OppdaterSokn
                 {
                     bispList.AddRange(client.GetChangedBisp(LastDownload));
                 }
+                client.Close();
+                // One transaction covers the clear, the Id reads and all four loops, so the
+                // directory is committed as a whole or not at all.
+                OleDbTransaction tr = TelsaLiaConnection.BeginTransaction();
                 // Tables are only cleared on a full download whose lists all pass these minimum
                 // sizes, so a short or empty answer from the service never wipes the local
                 // directory. For example, 999 sokn or zero prosti means no clear, and the rows are
                 // upserted over the existing data instead.
                 if ((bool)optDownloadAll.IsChecked && sokneList.Count > 1000 && flrList.Count > 100 && prostiList.Count > 0 && bispList.Count > 0)
                 {
-                    ClearTables();
+                    ClearTables(tr);
                 }
                 
                 // The Id sets must be read after the optional clear. After a clear they come back
                 // empty, so every downloaded record takes the INSERT branch below.
                 sql = "SELECT Id FROM tbSokn";
-                OleDbDataAdapter da = new OleDbDataAdapter(sql, TelsaLiaConnection);
+                OleDbDataAdapter da = new OleDbDataAdapter(new OleDbCommand(sql, TelsaLiaConnection, tr));
                 DataSet ds = new DataSet();
                 da.Fill(ds);
                 // Key and value are both the Id. The dictionaries are only used through
@@ -174,26 +185,23 @@ namespace OppdaterSokn
                 Dictionary<string, string> DSokn = ds.Tables[0].TableToDictionary(r => r.Field<string>("Id"), r => r.Field<string>("Id"));
 
                 sql = "SELECT Id FROM tbFlr";
-                da = new OleDbDataAdapter(sql, TelsaLiaConnection);
+                da = new OleDbDataAdapter(new OleDbCommand(sql, TelsaLiaConnection, tr));
                 ds = new DataSet();
                 da.Fill(ds);
                 Dictionary<string, string> DFlr = ds.Tables[0].TableToDictionary(r => r.Field<string>("Id"), r => r.Field<string>("Id"));
 
                 sql = "SELECT Id FROM tbProsti";
-                da = new OleDbDataAdapter(sql, TelsaLiaConnection);
+                da = new OleDbDataAdapter(new OleDbCommand(sql, TelsaLiaConnection, tr));
                 ds = new DataSet();
                 da.Fill(ds);
                 Dictionary<string, string> DProsti = ds.Tables[0].TableToDictionary(r => r.Field<string>("Id"), r => r.Field<string>("Id"));
 
                 sql = "SELECT Id FROM tbBisp";
-                da = new OleDbDataAdapter(sql, TelsaLiaConnection);
+                da = new OleDbDataAdapter(new OleDbCommand(sql, TelsaLiaConnection, tr));
                 ds = new DataSet();
                 da.Fill(ds);
                 Dictionary<string, string> DBisp = ds.Tables[0].TableToDictionary(r => r.Field<string>("Id"), r => r.Field<string>("Id"));
 
-                // One transaction covers all four loops, so the directory is committed as a whole
-                // or not at all. The Id reads above run outside it.
-                OleDbTransaction tr = TelsaLiaConnection.BeginTransaction();
                 progSokn.Value = 0;
                 int count = 0;
                 progSokn.Maximum = bispList.Count();
@@ -347,7 +355,7 @@ namespace OppdaterSokn
                         updateCommand.Parameters.AddWithValue("@Name", s.SoknName.EmptyIfNull());
                         updateCommand.Parameters.AddWithValue("@Address1", s.Address1.EmptyIfNull());
                         updateCommand.Parameters.AddWithValue("@Address2", s.Address2.EmptyIfNull());
-                        updateCommand.Parameters.AddWithValue("@Zip", s.Zip);
+                        updateCommand.Parameters.AddWithValue("@Zip", s.Zip.EmptyIfNull());
                         updateCommand.Parameters.AddWithValue("@Phone1", s.Phone1.EmptyIfNull());
                         updateCommand.Parameters.AddWithValue("@Phone2", s.Phone2.EmptyIfNull());
                         updateCommand.Parameters.AddWithValue("@Fax", s.Fax.EmptyIfNull());
@@ -382,7 +390,7 @@ namespace OppdaterSokn
                         updateCommand.Parameters.AddWithValue("@Phone1", p.Phone1.EmptyIfNull());
                         updateCommand.Parameters.AddWithValue("@Phone2", p.Phone2.EmptyIfNull());
                         updateCommand.Parameters.AddWithValue("@Fax", p.Fax.EmptyIfNull());
-                        updateCommand.Parameters.AddWithValue("@Email", p.Email);
+                        updateCommand.Parameters.AddWithValue("@Email", p.Email.EmptyIfNull());
                         updateCommand.Parameters.AddWithValue("@URL", p.Url.EmptyIfNull());
                         updateCommand.Parameters.AddWithValue("@Nynorsk", p.Nynorsk);
                         updateCommand.Parameters.AddWithValue("@Id", p.Id);
@@ -401,7 +409,7 @@ namespace OppdaterSokn
                         updateCommand.Parameters.AddWithValue("@Phone1", p.Phone1.EmptyIfNull());
                         updateCommand.Parameters.AddWithValue("@Phone2", p.Phone2.EmptyIfNull());
                         updateCommand.Parameters.AddWithValue("@Fax", p.Fax.EmptyIfNull());
-                        updateCommand.Parameters.AddWithValue("@Email", p.Email);
+                        updateCommand.Parameters.AddWithValue("@Email", p.Email.EmptyIfNull());
                         updateCommand.Parameters.AddWithValue("@URL", p.Url.EmptyIfNull());
                         updateCommand.Parameters.AddWithValue("@Nynorsk", p.Nynorsk);
                         updateCommand.ExecuteNonQuery();
@@ -415,7 +423,7 @@ namespace OppdaterSokn
                 // previous value, so the next changed-only download starts again from the same
                 // point.
                 tr.Commit();
-                WriteLastDownload();
+                WriteLastDownload(started);
             }
             catch (Exception ex)
             {
@@ -426,22 +434,21 @@ namespace OppdaterSokn
                 Cursor = Cursors.Arrow;
                 txtProgress.Text = "Fullført";
                 btnClose.IsEnabled = true;
+                btnUpdate.IsEnabled = btnUpdateZip.IsEnabled = true;
                 TelsaLiaConnection.Close();
             }
         }
 
         /// <summary>
-        /// Runs on its own connection and transaction, so the five deletes are committed together.
-        /// Errors are shown and swallowed, and the caller then continues by upserting over whatever
-        /// rows remain.
+        /// Runs in the update's transaction, so the five deletes are committed or rolled back with
+        /// the new rows. Errors are shown and swallowed, and the caller then continues by upserting
+        /// over whatever rows remain.
         /// </summary>
-        private void ClearTables()
+        private void ClearTables(OleDbTransaction tr)
         {
             try
             {
-                OleDbConnection myOraConnection = new System.Data.OleDb.OleDbConnection(((App)Application.Current).MghConnectionString);
-                myOraConnection.Open();
-                OleDbTransaction tr = myOraConnection.BeginTransaction();
+                OleDbConnection myOraConnection = tr.Connection;
                 string sql = "DELETE FROM tbPrestegjeld";
                 OleDbCommand command = new OleDbCommand(sql, myOraConnection, tr);
                 command.ExecuteNonQuery();
@@ -457,8 +464,6 @@ namespace OppdaterSokn
                 sql = "DELETE FROM tbBisp";
                 command = new OleDbCommand(sql, myOraConnection, tr);
                 command.ExecuteNonQuery();
-                tr.Commit();
-                myOraConnection.Close();
             }
             catch (Exception ex)
             {
@@ -472,10 +477,10 @@ namespace OppdaterSokn
         }
         /// <summary>
         /// Stored as text in "dd.MM.yyyy HH:mm", which is the format Window_Loaded parses. Seconds
-        /// are dropped: a run ending at 14:37:52 is stored as 14:37, so the next changed-only
+        /// are dropped: a run started at 14:37:52 is stored as 14:37, so the next changed-only
         /// window begins up to a minute earlier.
         /// </summary>
-        private void WriteLastDownload()
+        private void WriteLastDownload(DateTime started)
         {
             try
             {
@@ -488,7 +493,8 @@ namespace OppdaterSokn
                     r = Registry.CurrentUser;
                     r = r.CreateSubKey(@"Software\Fenlatia Data AS\TelsaLia Menighet\Settings");
                 }
-                r.SetValue("LastSoknDownload", DateTime.Now.ToString("dd.MM.yyyy HH:mm"));
+                r.SetValue("LastSoknDownload", started.ToString("dd.MM.yyyy HH:mm"));
+                r.Close();
             }
             catch (Exception)
             {
@@ -509,10 +515,10 @@ namespace OppdaterSokn
                 if (r != null)
                 {
                     // A missing value defaults to now, so a changed-only download returns nothing
-                    // older than this moment. DateTime.Parse uses the current culture to read the
-                    // stored text.
+                    // older than this moment. The stored text is read in the format it is written in.
                     var x = (string)r.GetValue("LastSoknDownload", DateTime.Now.ToString("dd.MM.yyyy HH:mm"));
-                    LastDownload = DateTime.Parse(x);
+                    r.Close();
+                    LastDownload = DateTime.ParseExact(x, "dd.MM.yyyy HH:mm", null);
                 }
                 else
                 {
