@@ -140,7 +140,7 @@ namespace DMTransferClient
                     aCase = session.Get<ArkivSak>(SakId);
                     // A status "A" case that already has an archive id is skipped. Without an id,
                     // it is closed in the archive after its documents are sent.
-                    if (aCase.Status == "A")
+                    if (aCase != null && aCase.Status == "A")
                     {
                         if (aCase.DocumasterId != Guid.Empty)
                         {
