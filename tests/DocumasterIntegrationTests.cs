@@ -196,6 +196,7 @@ namespace Backend.Tests
                 Assert.True(wrapper.UploadToDocumaster(sak, first, "Kirkekontoret", serie).Result);
                 db.Execute("UPDATE tbArkivSaker SET DocumasterTransferDate = @p0", new DateTime(2000, 1, 1));
                 var second = Document(db, sak, "N", 0, "00035/2023");
+                second.Dato = null; // the document date is optional
                 Assert.True(wrapper.UploadToDocumaster(sak, second, "Kirkekontoret", serie).Result);
 
                 var entries = CaseFile(sak.DocumasterId).DocumentRegistryEntries;

@@ -39,7 +39,17 @@ namespace DocumasterIntegration
                 cmd.Parameters.Add(par);
             }
 
-            return cmd.ExecuteReader(CommandBehavior.CloseConnection);
+            try
+            {
+                return cmd.ExecuteReader(CommandBehavior.CloseConnection);
+            }
+            catch
+            {
+                // No reader owns the connection when the command fails.
+                cmd.Dispose();
+                connection.Dispose();
+                throw;
+            }
         }
 
         /// <summary>

@@ -108,11 +108,11 @@ namespace DocumasterIntegration
 					DMServiceResponseList<DMDocumasterResult> documr = await Message.Content.ReadAsAsync<DMServiceResponseList<DMDocumasterResult>>();
 
 					// The archive part entity in the response carries the new id. It is parsed as
-					// Int32 and widened to long, and 0 means nothing was created.
+					// a long, and 0 means nothing was created.
 					DMDocumasterResult tarchivePart =  documr.Entities.Where(x => x.Type == DOCUMASTER_ENTITY_ARCHIVEPART_GUID).FirstOrDefault();
 
 					if (tarchivePart != null)
-						createdarchiveId = Int32.Parse(tarchivePart.DocumasterId);
+						createdarchiveId = Int64.Parse(tarchivePart.DocumasterId);
 				}
 
 				return createdarchiveId;
@@ -271,7 +271,7 @@ namespace DocumasterIntegration
 
 		private async Task<DMArchivePart> GetSeriesById(long serieId)
 		{
-			DMArchivePart result = new DMArchivePart();
+			DMArchivePart result = null;
 
 			
 			HttpResponseMessage response = await _httpclient.PostAsJsonAsync("api/" + _CustomerId.ToString() + "/ArchiveDM/GetArchivePartByDocumasterId", serieId);
@@ -1008,15 +1008,14 @@ namespace DocumasterIntegration
 				// parses it as an int. For example, "00034/2023" becomes 34. If there is no slash,
 				// Substring throws.
 				docRegEntry.RecordSequenzeNumber = Int32.Parse(doc.DokLøpeNr.Substring(0, doc.DokLøpeNr.IndexOf("/")).TrimStart('0'));
-				// Dato must be set, or Value throws. The RegDato fallback below relies on Dato in
-				// the same way.
-				docRegEntry.RecordYear = doc.Dato.Value.Year;
+				// A document without Dato takes the year of RegDato, or else the current year.
+				docRegEntry.RecordYear = (doc.Dato ?? doc.RegDato ?? DateTime.Now).Year;
 				docRegEntry.RecordResponsible = doc.SaksBehandler;
 				docRegEntry.RecordResponsibleUserId = "labsak" + doc.SaksBehandler;
 				docRegEntry.RecordType = new DMKodeValue { Code = doc.DokType, Name = GetRecordTypeName(doc.DokType) };
 				// The creation time falls back to the document date when no registration date is
-				// stored.
-				docRegEntry.CreatedDateTime = doc.RegDato.HasValue ? doc.RegDato.Value : doc.Dato.Value;
+				// stored, and to now without either.
+				docRegEntry.CreatedDateTime = doc.RegDato ?? doc.Dato ?? DateTime.Now;
 				if (!string.IsNullOrEmpty(screeningCode))
 				{
 					docRegEntry.SelectedScreeningCode = new DMScreeningCode
