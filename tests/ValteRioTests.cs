@@ -160,7 +160,7 @@ namespace Backend.Tests
         [InlineData("", false)]
         public void MapUserMapsTheLocalAccountOnlyWhenThePasswordHashMatches(string password, bool mapped)
         {
-            db.Execute("INSERT INTO tbSlsUsers (Id, Type, Name, Password, SecurityId, WinLogon, SSOUserId) VALUES (7, 2, 'Kari', @p0, 2, 0, @p1)", HashedPassword, Guid.Empty);
+            db.Execute("INSERT INTO tbSlsUsers (Id, Type, Name, Password, SecurityId, WinLogon, SSOUserId, SSOEMail) VALUES (7, 2, 'Kari', @p0, 2, 0, @p1, 'kari@menighet.example')", HashedPassword, Guid.Empty);
             var ssoId = Guid.NewGuid();
             using (var form = new WinLoginForm { LoginInfo = new LoginInfo { SSOId = ssoId.ToString(), SSOUserName = "kari" } })
             {
@@ -174,6 +174,7 @@ namespace Backend.Tests
                 Assert.Equal(mapped, form.MappingStatus);
                 Assert.Equal(mapped ? (object)ssoId : Guid.Empty, db.Scalar("SELECT SSOUserId FROM tbSlsUsers WHERE Id = 7"));
                 Assert.Equal(mapped ? 7 : 0, form.LoginInfo.Id);
+                Assert.Equal(mapped ? "kari@menighet.example" : null, form.LoginInfo.SSOEMail);
             }
             Assert.Empty(messages);
         }

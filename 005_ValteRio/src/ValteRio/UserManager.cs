@@ -77,11 +77,12 @@ namespace ValteRio
         public LoginInfo Login(string ApplicationLicencePath)
         {
             LoginInfo loginInfo = new LoginInfo();
+            WebLoginForm webform = null;
             try
             {
                 if (m_IsInitialized == false) throw new Exception("not inialized, run init");
 
-                WebLoginForm webform = new WebLoginForm();
+                webform = new WebLoginForm();
                 webform.Show();
                 webform.BackColor = System.Drawing.Color.White;
                 if (ApplicationLicencePath == MGH_LICENSE_PATH)
@@ -186,6 +187,7 @@ namespace ValteRio
             }
             catch (Exception ex)
             {
+                if (webform != null) webform.Close();
                 MessageBox.Show("Feil i pålogging: " + ex.Message);
             }
 
@@ -714,7 +716,7 @@ namespace ValteRio
                         {
                             winloginform.LoginInfo.SSOUserName = user.SSOUserName;
                             winloginform.LoginInfo.SSOPassword = user.SSOPassword;
-                            winloginform.LoginInfo.SSOEMail = user.SSOUserName;
+                            winloginform.LoginInfo.SSOEMail = user.SSOEMail;
                             winloginform.LoginInfo.Fodselsnr = user.Fodselsnr;
                             winloginform.LoginInfo.Type = user.Type;
                             winloginform.LoginInfo.Id = user.Id;
