@@ -517,8 +517,9 @@ namespace LabsakPdfClient
 
         /// <summary>
         /// Converts a document held in memory and returns true once the PDF version row is
-        /// written, or at once for an unchanged checksum. An empty OrderId means the service failed to convert. Exceptions, including
-        /// those WritePdfToDatabase rethrows, are logged at Debug and give false.
+        /// written, or at once for an unchanged checksum. An empty OrderId means the service failed
+        /// to convert. Exceptions, including those WritePdfToDatabase rethrows, are logged at Debug
+        /// and give false.
         /// </summary>
         public Boolean CreatePdf(Byte[] Filedata, String Filename, Int32 DocId, Int32 AlisteId, String AKode, String DocumentName, Int32 UserId)
         {
