@@ -10,7 +10,7 @@ using ValteRio;
 namespace ValteRioExample
 {
     /// <summary>
-    /// Does the COM host's part against the SQL Server and licence stand-ins (README, 005 ValteRio):
+    /// Does the COM host's part against the SQL Server and licence stand-ins (README, ValteRio):
     /// ValteRioExample.exe "user database connection string" ["case database connection string"]
     /// </summary>
     public static class Program

@@ -1,6 +1,6 @@
 // Stands in for the records server: the catalogue of the Noark 5 object types it keeps, with
 // their fields, references, code lists and screening codes. Names follow the callers
-// (009 RMSClient's N5Constants, 010 NoarkClient).
+// (RMSClient's N5Constants, NoarkClient).
 namespace RecordsServer;
 
 public enum Kind { Text, Date, Code }

@@ -1,5 +1,5 @@
 // Stands in for the records server's REST API (dots/v1/*, noark5/v1/*) and its identity
-// provider (idp/login), all at one base address, as 009 RMSClient and 010 NoarkClient call them.
+// provider (idp/login), all at one base address, as RMSClient and NoarkClient call them.
 //
 //   RecordsServer --port N [--user name:password[:code,code...]]...
 //
