@@ -470,7 +470,7 @@ namespace DocumasterIntegration
 					// BrowseType 24 records the document id in the minutes column and any other
 					// type in the notice column. UpdateTransferedMeetingDocId repeats this split
 					// for types 23 and 24.
-					if (doc.BrowseType == 24) //møtebok
+					if (doc.BrowseType == (int)DocBrowseType.dtMøtebok) //møtebok
 					{
 						if (transferIdExistsInDb)
 						{
@@ -555,11 +555,11 @@ namespace DocumasterIntegration
 
 		private void UpdateTransferedMeetingDocId(Guid remoteId, int docId, int doctype)
 		{
-			if (doctype == 23) //innkalling
+			if (doctype == (int)DocBrowseType.dtInnkalling) //innkalling
 			{
 				DBUtils.Execute(_ConnectionString, "UPDATE DocumasterTransfersForMeeting Set Innkalling_Id =@InnkallingId WHERE RemoteId = @RemoteId", false, new SqlParameter("InnkallingId", docId), new SqlParameter("RemoteId", remoteId));
 			}
-			else if (doctype == 24) //møtebok
+			else if (doctype == (int)DocBrowseType.dtMøtebok) //møtebok
 			{
 				DBUtils.Execute(_ConnectionString, "UPDATE DocumasterTransfersForMeeting Set Motebok_Id =@MøtebokId WHERE RemoteId = @RemoteId", false, new SqlParameter("MøtebokId", docId), new SqlParameter("RemoteId", remoteId));
 			}
@@ -1067,7 +1067,7 @@ namespace DocumasterIntegration
 				{
 					// Notices (23) and minutes (24) get the administrative unit as an internal
 					// party instead of external recipients.
-					if (doc.BrowseType == 23 || doc.BrowseType == 24) //innkalling eller møtebok
+					if (doc.BrowseType == (int)DocBrowseType.dtInnkalling || doc.BrowseType == (int)DocBrowseType.dtMøtebok) //innkalling eller møtebok
 					{
 
 						DMCorrespondenceParty correspondenceParty = new DMCorrespondenceParty

@@ -20,7 +20,7 @@ namespace DocumasterExample
 {
     /// <summary>
     /// The caller's part of DocumasterIntegration: reads its settings (App.config), creates Notifier and
-    /// DocumasterWrapper, and runs each job on rows of the case database (put in first when the database
+    /// DocumasterWrapper, and calls each of its methods on rows of the case database (put in first when the database
     /// has no archive list "Saksarkiv"), then prints what the archive proxy and the case database hold.
     /// Usage, after the stand-ins (README): mono DocumasterExample.exe
     /// </summary>
@@ -66,7 +66,7 @@ namespace DocumasterExample
             foreach (Dokument doc in docs.Where(d => d.SakNr == second.Saksnummer))
                 Console.WriteLine("UploadToDocumaster " + second.Saksnummer + " " + doc.DokLøpeNr + ": " + wrapper.UploadToDocumaster(second, doc, admUnit, serieId).Result);
             var meetings = new List<Guid>();
-            foreach (Dokument doc in docs.Where(d => d.BrowseType == 23 || d.BrowseType == 24))
+            foreach (Dokument doc in docs.Where(d => d.BrowseType == (int)DocBrowseType.dtInnkalling || d.BrowseType == (int)DocBrowseType.dtMøtebok))
             {
                 // One archive case file per meeting, dated by its first document: its id is recorded with
                 // the first document sent.
