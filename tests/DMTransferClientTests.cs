@@ -14,7 +14,7 @@ using Xunit;
 
 namespace Backend.Tests
 {
-    // CaseHelper's jobs over the SQL Server, identity server and archive proxy stand-ins.
+    // CaseHelper's methods over the SQL Server, identity server and archive proxy stand-ins.
     public class DMTransferClientTests : IClassFixture<DocumasterHosts>
     {
         private readonly DocumasterHosts hosts;
