@@ -31,7 +31,7 @@ namespace Backend.Tests
         public void ClearQue() { que.ClearQue(); }
     }
 
-    // LabsakPdfClient's jobs against the SqlServer and PdfService stand-ins.
+    // PdfQue's work against the SqlServer and PdfService stand-ins.
     public sealed class LabsakPdfClientTests : IDisposable
     {
         private const int User = 7;
