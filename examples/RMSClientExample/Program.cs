@@ -9,7 +9,7 @@ namespace RMSClientExample
 {
     /// <summary>
     /// The caller's part of RMSClient: one HttpClientRMSN5 against a records server (and its identity
-    /// provider at the same address), each job run once with what comes back printed.
+    /// provider at the same address), each service called once with what comes back printed.
     /// Usage: mono RMSClientExample.exe http://127.0.0.1:8085/ user password
     /// </summary>
     public static class Program
